@@ -1,0 +1,83 @@
+using System;
+using System.Net;
+using System.Threading;
+
+public class GHttpDown
+{
+    string url;
+    string savePath;
+
+    WebClient webClient;
+
+    public bool finishDown = false;
+    public bool YiChang = false;
+
+    public long down_size;
+    public long max_size;
+
+    private int errorCount;
+
+    public GHttpDown(string _url, string _savePath)
+    {
+        url = _url;
+        savePath = _savePath;
+
+        initWebClient(url, savePath);
+    }
+
+    private void initWebClient(string url, string savePath)
+    {
+        try
+        {
+            webClient = new WebClient();
+            webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(webClient_DownloadProgressChanged);
+            webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(webClient_DownloadFileCompleted);
+            webClient.DownloadFileAsync(new Uri(url), savePath);
+        }
+        catch
+        {            
+            PribetraDebug.Log("2222");
+            Thread.Sleep(100);
+            errorCount++;
+            if (errorCount >= 10)
+            {
+                PribetraDebug.Log("1111");
+                YiChang = true;
+                webClient.Dispose();
+            }
+            else
+            {
+                initWebClient(url, savePath);
+            }
+        }
+    }
+    void webClient_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+    {
+        if(max_size == 0 || down_size != max_size)
+        {
+            errorCount++;
+            if (errorCount >= 10)
+            {
+                PribetraDebug.Log("url" + url);
+                PribetraDebug.Log("savePath" + savePath);
+                YiChang = true;
+                webClient.Dispose();
+            }
+            else
+            {
+                initWebClient(url, savePath);
+            }
+        }
+        else
+        {
+            finishDown = true;
+            webClient.Dispose();
+        }       
+    }
+
+    void webClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+    {
+        down_size = e.BytesReceived;
+        max_size = e.TotalBytesToReceive;
+    }
+}

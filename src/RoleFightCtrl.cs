@@ -1,0 +1,69 @@
+using UnityEngine;
+using System.Collections;
+using System;
+using System.Linq;
+
+/// <summary>
+/// Runs a scripted duel between the two A models: a random first attacker and 4 or 5 alternating
+/// attacks.
+/// </summary>
+public class RoleFightCtrl : MonoBehaviour
+{
+    private PlayIdle[] discrepancyObject;
+    private int randRound;
+    private int attackOne;
+    private int defOne;
+    private GameObject _Eff;
+    private int Death;
+    public void StartFight()
+    {
+        // Range(0, 2) gives 0 or 1; Range(3, 5) gives 3 or 4.
+        attackOne = UnityEngine.Random.Range(0, 2);
+        defOne = 1 - attackOne;
+        randRound = UnityEngine.Random.Range(3, 5);
+        RoleList[] _go = GameGlobalDate.CardListA.Values.ToArray();
+        // Assumes exactly two entries in CardListA, as GameManager checks before calling.
+        discrepancyObject = new PlayIdle[2] { _go[0].target.GetComponent<PlayIdle>(), _go[1].target.GetComponent<PlayIdle>() };
+        StartCoroutine(FightProgress());
+    }
+    IEnumerator FightProgress()
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            discrepancyObject[i].Bx_Model[0].aniObjects[0].GetComponent<Particles_ShortTimeCtrl>().chack = true;
+            discrepancyObject[i].Bx_Model[0].aniModel.animation["ACT2"].wrapMode = WrapMode.Default;
+        }
+        yield return new WaitForSeconds(discrepancyObject[0].Bx_Model[0].aniModel.animation["opening"].length);
+
+        // Runs randRound + 1 attacks; z % 2 alternates by list index starting at 0, not from
+        // attackOne.
+        for (int z = 0; z <= randRound; z++)
+        {
+            discrepancyObject[z % 2].Bx_Model[0].aniObjects[3].GetComponent<Particles_ShortTimeCtrl>().chack = true;
+
+            yield return new WaitForSeconds(discrepancyObject[z % 2].Bx_Model[0].aniModel.animation["ACT2"].length);
+        }
+        // The model that did not strike last dies. Example: randRound 3 gives four attacks, last
+        // by index 1, so index 0 dies.
+        Death = (randRound + 1) % 2;
+        // The loser is hidden by scaling to zero; CloseFight and GameManager restore scale one.
+        discrepancyObject[Death].transform.localScale = Vector3.zero;
+        _Eff = (GameObject)Instantiate(Resources.Load("Eff/BZ"));
+        _Eff.transform.parent = discrepancyObject[Death].transform.parent;
+        _Eff.transform.localPosition = Vector3.zero;
+        _Eff.transform.localRotation = Quaternion.identity;
+        _Eff.transform.localScale = Vector3.one;
+    }
+
+    public void CloseFight()
+    {
+        // Death defaults to 0, and discrepancyObject is null until the first StartFight.
+        if (discrepancyObject[Death] != null)
+        {
+            discrepancyObject[Death].Bx_Model[0].aniModel.animation.Stop();
+            Destroy(_Eff);
+            discrepancyObject[Death].transform.localScale = Vector3.one;
+        }
+        StopAllCoroutines();
+    }
+}
