@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using game.GMsg;
 using System.Net.Sockets;
-using System.Management;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 public class Game : MonoBehaviour
 {
@@ -14,9 +12,9 @@ public class Game : MonoBehaviour
     static GSocket gSocket;
     public static List<CMsg> listMsg = new List<CMsg>();
 
-    static string host = "203.0.113.20";
+    static string host = Environment.GetEnvironmentVariable("GAME_HOST") ?? "203.0.113.20";
 
-    static int port = 1034;
+    static int port = int.Parse(Environment.GetEnvironmentVariable("GAME_PORT") ?? "1034");
 
 
 

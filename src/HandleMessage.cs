@@ -167,7 +167,7 @@ public class HandleMessage:MonoBehaviour
 	{
 		Msg_10_0 msg = new Msg_10_0();
 		msg.plam = GlobalManager.Platform_ID;
-		msg.verstion = GlobalManager.verNo;
+		msg.verstion = Game.version;
 		sendMsg(10, 0, msg);
 	}
 	

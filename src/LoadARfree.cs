@@ -41,7 +41,7 @@ public class LoadARfree : MonoBehaviour
 	}
 	
 	//摆正卡牌
-	private void FoundLoadModelID()
+	public void FoundLoadModelID()
 	{
 		// ShowModeling is static, so one load at a time is allowed across all instances.
 		// IEFoundLoadModel clears it when it finishes.

@@ -104,8 +104,8 @@ public class LoadingARpic : MonoBehaviour {
 				GameObject obj = Instantiate(Resources.Load("UIPrefabs/AR/FreeImg")) as GameObject;
 				
 				obj.transform.parent = this.transform;
-				obj.GetComponent<FreeAREvent>().arID = arIDarray[tempCount];
-				obj.GetComponent<FreeAREvent>().ModelName = e.modelName;
+				obj.GetComponent<LoadARfree>().arID = arIDarray[tempCount];
+				obj.GetComponent<LoadARfree>().ModelName = e.modelName;
 				
 				
 				if(GlobalManager.FreeAR_Bool)
@@ -139,7 +139,7 @@ public class LoadingARpic : MonoBehaviour {
 	
 	private void OpenAni()
 	{
-		objectArray[0].GetComponent<FreeAREvent>().FoundLoadModelID();
+		objectArray[0].GetComponent<LoadARfree>().FoundLoadModelID();
 	}
 	
 	

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using time;
 using MiniJSON;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -20,7 +19,7 @@ public class UIMainMenu : MonoBehaviour
             XmlCards.LoadXml();
             XmlCollection.LoadXml();
         }
-        HashAlgorithm hash = HashAlgorithm.Create();
+        HashAlgorithm hash = SHA1.Create();
         FileStream fs = new FileStream(GlobalManager.datapath + "Xml/Cards.xml", FileMode.Open);
         byte[] hashbyte= hash.ComputeHash(fs);
         fs.Close();

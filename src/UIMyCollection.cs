@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using time;
 using System.Collections.Generic;
 using game;
 using System.IO;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using time;
 
 
 public class UIMyCsDelTips : MonoBehaviour {

@@ -1,0 +1,4 @@
+//界面数据
+public class UIData
+{
+}

@@ -1,0 +1,6 @@
+//激活得到的角色
+public class User
+{
+	public int id;
+	public string name;
+}

@@ -1,0 +1,2 @@
+//另一处日志入口，同 PribetraDebug
+public class WelraZo : PribetraDebug { }
