@@ -8,10 +8,10 @@ namespace net
 {
     public class GHttp
     {
-        public static string plamUrl = "http://203.0.113.10:8010";
+        public static string plamUrl = Environment.GetEnvironmentVariable("PLATFORM_URL") ?? "http://203.0.113.10:8010";
         public static int plamId = 5;
 
-        static string postUrl = "http://192.168.15.19:5000";
+        static string postUrl = Environment.GetEnvironmentVariable("POST_URL") ?? "http://192.168.15.19:5000";
         static string getUrl = "";
 
 
