@@ -88,6 +88,7 @@ namespace XcDownLoadFile
                     if (startPos > 0)
                     {
                         hasdownedLength = startPos;
+                        Myrq = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(m_urlpath);
                         Myrq.AddRange((int)startPos); //设置Range值***核心代码
                         AddDownLoadSize(startPos);
                     }
@@ -95,7 +96,7 @@ namespace XcDownLoadFile
                     System.Net.HttpWebResponse myrp = (System.Net.HttpWebResponse)Myrq.GetResponse();//向服务器请求，获得服务器的回应数据流 
                     RongDebug.Log("444444444");
                     myStream = Myrq.GetResponse().GetResponseStream();
-                    myStream.ReadTimeout = 3000000;
+                    if (myStream.CanTimeout) myStream.ReadTimeout = 3000000;
                     byte[] btArray = new byte[512];
                     int contentSize;
                     contentSize = myStream.Read(btArray, 0, btArray.Length);

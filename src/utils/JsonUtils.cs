@@ -73,6 +73,7 @@ namespace utils
             }
             json = json.Substring(json.IndexOf(beg) + 1, json.LastIndexOf(end) - 1);
             Int32 index = json.IndexOf(bk);
+            if (index == -1 && json.Length > 0) index = json.Length;
             Dictionary<String, String> m = new Dictionary<string, string>();
             while (index >= 0)
             {
