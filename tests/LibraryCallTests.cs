@@ -15,9 +15,9 @@ public class LibraryCallTests
 	public void GHttpGetsStringsAndBytesAndPostsACMsg()
 	{
 		World.Begin(false);
-		string login = GHttp.plamUrl + "/UserSystem/client/user_login.action?platformId=5&username=alice@example.com&password=";
-		Assert.StartsWith("{\"userId\":10001,", GHttp.getStrByUrl(login + "alice123"));
-		Assert.Equal("6", GHttp.getStrByUrl(login + "wrong1"));
+		string pwd = GHttp.plamUrl + "/UserSystem/userSafe_retrievePwd.action?username=";
+		Assert.Equal("{\"status\":\"1\",\"mail\":\"alice@example.com\"}", GHttp.getStrByUrl(pwd + "alice@example.com"));
+		Assert.Equal("2", GHttp.getStrByUrl(pwd + "alice"));
 		Assert.Equal(File.ReadAllBytes(World.DataRoot + "/android/CsInfo/1/music.mp3"), GHttp.getBytesByUrl(Res + "music.mp3"));
 		game.GMsg.CMsg r = GHttp.Post(10, 0, new Msg_10_0 { plam = 1, verstion = 999 });
 		Assert.Equal(1000, r.evt);
