@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-public class ResetImageTartet : MonoBehaviour {
+public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 	
 	
 	public int objectID = -1;
@@ -29,7 +29,12 @@ public class ResetImageTartet : MonoBehaviour {
 		fmCode = cardObject.fmCode;
 		ResourceName=cardObject.modelName;
 		ImageTargetName=cardObject.imgTarget;
+		GetComponent<TrackableBehaviour>().RegisterTrackableEventHandler(this);
 
+	}
+
+	public void OnTrackableStateChanged(TrackableBehaviour.Status previousStatus, TrackableBehaviour.Status newStatus){
+		if(newStatus == TrackableBehaviour.Status.DETECTED || newStatus == TrackableBehaviour.Status.TRACKED) OnFound(); else OnLost();
 	}
 
 	IEnumerator LoadModel(string _filename){
