@@ -66,6 +66,7 @@ public class BtnARTests
 		Host.Step();
 		Click("AniPlayOpening");
 		Click("AniPlay");
+		Assert.False(World.Logged("Exception"));
 		Click("ChangeUI");
 		Assert.Equal(270, ArtZ(), 1);
 		Assert.Equal(270, GameObject.Find("Pic").transform.localRotation.eulerAngles.z, 1);
