@@ -133,20 +133,19 @@ public class ARFightTests
 	[Fact]
 	public void InitFMTrablesCopiesItsShippedBundlesAndRegistersMarkersZeroToFive()
 	{
-		foreach (string shipped in new[] { null, AppContext.BaseDirectory + "StreamingAssets" })
+		foreach (string missing in new[] { World.Temp("none"), null })
 		{
 			World.Begin(false);
-			Application.streamingAssetsPath = shipped;
+			Application.streamingAssetsPath = missing;
 			Host.Build(Scene + "\nInit InitFMTrables");
 			ui = GameObject.Find("RealARUI");
 			Host.Step();
 			Host.Step();
 			string cache = GlobalManager.datapath + "CsInfo/0/android/";
-			Assert.Equal(shipped != null, File.Exists(cache + "Classic_HotRod.unity3d") && File.Exists(cache + "Prime_SoundWave.unity3d"));
-			Assert.Equal(shipped == null, World.Logged("文件不存在"));
+			Assert.Equal(missing == null, File.Exists(cache + "Classic_HotRod.unity3d") && File.Exists(cache + "Prime_SoundWave.unity3d"));
+			Assert.Equal(missing != null, World.Logged("文件不存在"));
 			Assert.Equal(Names("Classic_HotRod.unity3d", "Prime_SoundWave.unity3d"), Markers());
 		}
-		Application.streamingAssetsPath = null;
 		See(3, S.TRACKED);
 		Host.Step();
 		Assert.True(UI("ActivePanel").activeSelf);

@@ -60,7 +60,7 @@ namespace UnityEngine
 			internal set { pdp = value; }
 		}
 		static string sap;
-		public static string streamingAssetsPath { get { return sap ?? persistentDataPath + "/StreamingAssets"; } set { sap = value; } }
+		public static string streamingAssetsPath { get { return sap ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } set { sap = value; } }
 		public static string loadedLevelName { get; internal set; } = "";
 		public static bool isEditor { get { return false; } }
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
