@@ -16,7 +16,6 @@ namespace UnityEngine
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
 		byte[] data = new byte[0];
-		Texture2D tex;
 		AssetBundle bundle;
 		public string url { get; private set; }
 		public string error { get; private set; }
@@ -51,13 +50,10 @@ namespace UnityEngine
 		{
 			get { string s = Encoding.UTF8.GetString(data); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; }
 		}
+		// As in the engine, each read makes a new texture.
 		public Texture2D texture
 		{
-			get
-			{
-				if (tex == null) { tex = new Texture2D(8, 8) { name = Path.GetFileName(url) }; tex.LoadImage(data); }
-				return tex;
-			}
+			get { Texture2D tex = new Texture2D(8, 8) { name = Path.GetFileName(url) }; tex.LoadImage(data); return tex; }
 		}
 		public AssetBundle assetBundle
 		{
