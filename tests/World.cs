@@ -42,7 +42,6 @@ public static class World
 	public static string Begin(bool online = true)
 	{
 		Host.Reset(Temp("data"));
-		Game.listMsg.Clear();
 		Game.role = null;
 		Game.roleData = null;
 		Game.tis.Clear();
@@ -56,6 +55,9 @@ public static class World
 		XmlAppInfo.appInfoList.Clear();
 		XmlNewHot.hotList.Clear();
 		XmlNewHot.newList.Clear();
+		LoadCollection.collectionFile.Clear();
+		LoadCollection.typeFile.Clear();
+		LoadMyCollection.collectionFile.Clear();
 		GlobalManager.resourceDestroy.Clear();
 		GlobalManager.curItemID = 0;
 		GlobalManager.PauseAR = GlobalManager.PauseMusic = GlobalManager.FreeAR_Bool = false;
@@ -63,6 +65,7 @@ public static class World
 		GlobalManager.foundcount = 0;
 		QCARManager.Instance.Initialized = false;
 		Game.socket.close();
+		Game.listMsg.Clear();
 		if (online)
 		{
 			Game.newSocket("127.0.0.1", Server.GamePort);

@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Collection jobs: the list (New, Hot, Category, Search), downloading a collection, opening it.
+public class CollectionTests
+{
+	const string Tab = " UISprite UIImageButton(normalSprite=n, pressedSprite=p) UIButtonMessage(target=., functionName=";
+	const string ListScene = "UICollection UICollection(UIGrid=Panel/Grid, TipsObj=Tips, TitleObject=Title) LoadCollection\n  Panel UIPanel\n    Grid UIGrid\n  Tips\n  Title UITexture\n"
+		+ "  Btn1_New" + Tab + "OnClickNew)\n  Btn2_Hot" + Tab + "OnClickHot)\n  Btn3_FenLei" + Tab + "OnClickCategory)\n  Btn4_Search" + Tab + "ShowSearchPanel)\n"
+		+ "  SearchPanel UISearchPanel Transform(localPosition=0|-130|0)\n    SearchLabel UILabel\n    BtnSearch UIButtonMessage(target=., functionName=OnClickSearch)";
+	const string Open = "打开\nopen", Btn = "BtnDownLoad/Label";
+
+	// A fresh world with the catalogues loaded as Menu does, the kept object of the first scene, and the list scene.
+	static string Begin(bool online = true)
+	{
+		string data = World.Begin(online);
+		Assert.True(!online || Wait(() => Game.socket.isConnected, 30f));
+		World.Catalogues();
+		XmlNewHot.LoadXml(); XmlType.LoadXml(); XmlCards.LoadXml(); XmlCollection.LoadXml();
+		Host.SceneBuilder = name => { if (name == "Collection") Host.Build(ListScene); };
+		Host.Build("Main DontDestroy HandleMessage");
+		return data;
+	}
+
+	static void Load(string scene) { Application.LoadLevel(scene); Host.Step(0.02f); }
+	static bool Wait(Func<bool> done, float seconds = 20f) { return Host.RunUntil(done, seconds, 0.02f); }
+	static GameObject[] Rows() { return GameObject.FindGameObjectsWithTag("TrackImage"); }
+	static GameObject Go(GameObject g, string path) { return path == null ? g : g.transform.Find(path).gameObject; }
+	static string Text(GameObject g, string path) { return Go(g, path).GetComponent<UILabel>().text; }
+	static string Fn(GameObject g, string path = null) { return Go(g, path).GetComponent<UIButtonMessage>().functionName; }
+	static string Tex(GameObject g, string path) { Texture t = Go(g, path).GetComponent<UITexture>().mainTexture; return t ? t.name : null; }
+	static string[] Titles() { return Rows().Select(r => Text(r, "Item_Title")).ToArray(); }
+	static void Click(GameObject g, string path = null) { Host.Click(Go(g, path)); Host.Step(0.02f); }
+	static void Click(string path) { Click(GameObject.Find(path)); }
+	static string[] Tips() { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.transform.parent && l.transform.parent.name == "UI_Dialog_CommonTips").Select(l => l.text).ToArray(); }
+	static string Server(string path) { return Path.Combine(World.DataRoot, "android", path); }
+
+	static void Downloaded(string data, int id)
+	{
+		foreach (string f in Directory.GetFiles(Server("CsInfo/" + id), "*", SearchOption.AllDirectories))
+		{
+			string to = data + "/CsInfo/" + id + f.Substring(Server("CsInfo/" + id).Length);
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to, true);
+		}
+		PlayerPrefs.SetString("item" + id, "1");
+	}
+
+	[Fact]
+	public void ListShowsNewHotCategoriesAndSearch()
+	{
+		string data = Begin();
+		File.WriteAllText(data + "/Xml/ImagesTJ.xml", "<root><e name=\"new\"><id>2</id></e><e name=\"hot\"><id>1</id><id>2</id></e></root>");
+		XmlNewHot.newList.Clear(); XmlNewHot.hotList.Clear(); XmlNewHot.LoadXml();
+		Load("Collection");
+		Assert.True(Wait(() => Rows().Length == 1 && Tex(Rows()[0], "Item_Img") != null && Tex(GameObject.Find("Title"), null) != null));
+		GameObject row = Rows()[0];
+		Assert.Equal(new[] { "星空卡", "Star Cards", "0.01M", "2P", "下载", "cs_2.png", "title.png" }, new[] { Text(row, "Item_Title"),
+			Text(row, "Item_Title_En"), Text(row, "Item_FileSize"), Text(row, "Item_Count"), Text(row, Btn), Tex(row, "Item_Img"), Tex(GameObject.Find("Title"), null) });
+		Assert.Equal(File.ReadAllBytes(Server("Collections/cs_2.png")), File.ReadAllBytes(data + "/Collections/cs_2.png"));
+
+		Click("UICollection/Btn2_Hot");
+		Assert.Equal(new[] { "元素战兽", "星空卡" }, Titles());
+		Assert.True(Wait(() => Rows().All(r => Tex(r, "Item_Img") != null)));
+		Assert.True(Wait(() => GameObject.Find("Btn2_Hot").GetComponent<UISprite>().spriteName == "p", 1f));
+
+		Click("UICollection/Btn3_FenLei");
+		Assert.True(Wait(() => Rows().Length == 2 && Rows().All(r => Tex(r, "Img") != null)));
+		Assert.Equal(new[] { "Beasts type_1_name.png type_1.png", "Stars type_2_name.png type_2.png" },
+			Rows().Select(r => Text(r, "Item_Title") + " " + Tex(r, "Title_Img") + " " + Tex(r, "Img")));
+		Assert.Equal(File.ReadAllBytes(Server("CsType/type_2.png")), File.ReadAllBytes(data + "/CsType/type_2.png"));
+		Click(Rows()[1]);
+		Assert.Equal(new[] { "星空卡" }, Titles());
+		Assert.True(Wait(() => Tex(GameObject.Find("Title"), null) == "type_2_name.png"));
+
+		Transform panel = GameObject.Find("SearchPanel").transform;
+		Click("UICollection/Btn4_Search");
+		Assert.True(Wait(() => panel.localPosition.y == 0, 1f));
+		GameObject.Find("SearchLabel").GetComponent<UILabel>().text = "Beasts";
+		Click("SearchPanel/BtnSearch");
+		Assert.Equal(new[] { "元素战兽" }, Titles());
+		GameObject.Find("SearchLabel").GetComponent<UILabel>().text = "Moon";
+		Click("SearchPanel/BtnSearch");
+		Assert.Empty(Titles());
+		Click("UICollection/Btn4_Search");
+		Assert.True(Wait(() => panel.localPosition.y == -130, 1f));
+	}
+
+	[Fact]
+	public void CoversAndTypeImagesComeFromTheCacheUnlessChangedAndDownloadedRowsShowUpdate()
+	{
+		string data = Begin();
+		byte[] cs1 = File.ReadAllBytes(Server("Collections/cs_1.png")), type1 = File.ReadAllBytes(Server("CsType/type_1.png"));
+		cs1[cs1.Length - 1] ^= 1; type1[type1.Length - 1] ^= 1;
+		File.WriteAllBytes(data + "/Collections/cs_1.png", cs1);
+		File.WriteAllText(data + "/Collections/cs_2.png", "old");
+		File.WriteAllBytes(data + "/CsType/type_1.png", type1);
+		Downloaded(data, 1);
+		File.WriteAllText(data + "/CsInfo/1/extra.jpg", "x");
+		Downloaded(data, 2);
+		Load("Collection");
+		GameObject[] rows = Rows();
+		Assert.True(Wait(() => Text(rows[0], Btn) == "更新\nupdate" && rows.All(r => Tex(r, "Item_Img") != null) && LoadCollection.typeFile.Count > 0));
+		Assert.Equal(new[] { "", "DownLoad", Open, "OpenCs", "OpenItem" }, new[] { Fn(rows[0]), Fn(rows[0], "BtnDownLoad"), Text(rows[1], Btn), Fn(rows[1]), Fn(rows[1], "BtnDownLoad") });
+		Assert.Equal(cs1, File.ReadAllBytes(data + "/Collections/cs_1.png"));
+		Assert.Equal(File.ReadAllBytes(Server("Collections/cs_2.png")), File.ReadAllBytes(data + "/Collections/cs_2.png"));
+
+		Click("UICollection/Btn3_FenLei");
+		Assert.True(Wait(() => Rows().Length == 2 && Rows().All(r => Tex(r, "Img") != null)));
+		Assert.Equal(type1, File.ReadAllBytes(data + "/CsType/type_1.png"));
+		Assert.Equal(File.ReadAllBytes(Server("CsType/type_2.png")), File.ReadAllBytes(data + "/CsType/type_2.png"));
+	}
+
+	[Fact]
+	public void OfflineListShowsCachedCoversAndTheNoticeOnce()
+	{
+		string data = Begin(false);
+		File.Copy(Server("Collections/cs_1.png"), data + "/Collections/cs_1.png");
+		Load("Collection");
+		Assert.True(Wait(() => Tips().Length > 0, 2f));
+		Assert.Equal(new[] { "网络已断开，图集无法及时更新" }, Tips());
+		Assert.Equal(new[] { "cs_1.png", null }, Rows().Select(r => Tex(r, "Item_Img")));
+		Load("Collection");
+		Host.Run(2f);
+		Assert.Empty(Tips());
+	}
+}
