@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +39,13 @@ public class CollectionTests
 	static void Click(string path) { Click(GameObject.Find(path)); }
 	static string[] Tips() { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.transform.parent && l.transform.parent.name == "UI_Dialog_CommonTips").Select(l => l.text).ToArray(); }
 	static string Server(string path) { return Path.Combine(World.DataRoot, "android", path); }
+
+	// The files under a folder, by relative path, with their contents.
+	static string[] Tree(string dir)
+	{
+		return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
+			.Select(f => f.Substring(dir.Length) + "=" + Convert.ToBase64String(File.ReadAllBytes(f))).ToArray();
+	}
 
 	static void Downloaded(string data, int id)
 	{
@@ -115,7 +124,7 @@ public class CollectionTests
 	}
 
 	[Fact]
-	public void OfflineListShowsCachedCoversAndTheNoticeOnce()
+	public void OfflineListShowsCachedCoversAndTheNoticeOnceAndDownloadShowsTheTip()
 	{
 		string data = Begin(false);
 		File.Copy(Server("Collections/cs_1.png"), data + "/Collections/cs_1.png");
@@ -123,8 +132,89 @@ public class CollectionTests
 		Assert.True(Wait(() => Tips().Length > 0, 2f));
 		Assert.Equal(new[] { "网络已断开，图集无法及时更新" }, Tips());
 		Assert.Equal(new[] { "cs_1.png", null }, Rows().Select(r => Tex(r, "Item_Img")));
+		Click(Rows()[1], "BtnDownLoad");
+		Assert.Equal("网络异常啦！要重新下载图集！", Tips().Last());
+		Assert.Equal("下载", Text(Rows()[1], Btn));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("DownLoadObj"));
 		Load("Collection");
 		Host.Run(2f);
 		Assert.Empty(Tips());
+	}
+
+	[Fact]
+	public void DownloadFetchesChangedFilesQueuesTheSecondRowAndSurvivesARebuild()
+	{
+		string data = Begin();
+		Directory.CreateDirectory(data + "/CsInfo/1/android");
+		string kept = new string('k', 141);
+		File.WriteAllText(data + "/CsInfo/1/card_logo_1.jpg", kept);
+		File.WriteAllText(data + "/CsInfo/1/stale.jpg", "s");
+		File.WriteAllText(data + "/CsInfo/1/android/stale.unity3d", "s");
+		Load("Collection");
+		GameObject[] rows = Rows();
+		Click(rows[0], "BtnDownLoad");
+		Assert.Equal("下载中\ndownload", Text(rows[0], Btn));
+		Click(rows[1], "BtnDownLoad");
+		Assert.Equal("等待中\nwaiting", Text(rows[1], Btn));
+		Assert.True(Go(rows[1], "JinDuTiao").activeSelf);
+		float most = 0;
+		Assert.True(Wait(() =>
+		{
+			most = Math.Max(most, Go(rows[0], "JinDuTiao").GetComponent<UISlider>().sliderValue);
+			return Text(rows[0], Btn) == Open && GameObject.FindGameObjectsWithTag("DownLoadObj").Any(d => d.GetComponent<DownLoadObject>().arID == 2);
+		}));
+		Assert.True(most > 0);
+		Assert.False(Go(rows[0], "JinDuTiao").activeSelf);
+		Assert.Equal(new[] { "OpenCs", "OpenItem", "1" }, new[] { Fn(rows[0]), Fn(rows[0], "BtnDownLoad"), PlayerPrefs.GetString("item1") });
+		string[] want = Tree(Server("CsInfo/1"));
+		want[Array.FindIndex(want, f => f.StartsWith("/card_logo_1.jpg="))] = "/card_logo_1.jpg=" + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(kept));
+		Assert.Equal(want, Tree(data + "/CsInfo/1"));
+
+		Click("UICollection/Btn2_Hot");
+		Host.Step(0.02f);
+		rows = Rows();
+		Assert.Equal("下载中\ndownload", Text(rows[1], Btn));
+		Assert.True(Go(rows[1], "JinDuTiao").activeSelf);
+		Assert.True(Wait(() => Text(rows[1], Btn) == Open));
+		Assert.Equal("1", PlayerPrefs.GetString("item2"));
+		Assert.Equal(Tree(Server("CsInfo/2")), Tree(data + "/CsInfo/2"));
+	}
+
+	[Fact]
+	public void DownloadFailureShowsTheTipAndOffersDownloadAgain()
+	{
+		string url = Environment.GetEnvironmentVariable("RESOURCE_URL");
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		try
+		{
+			Begin();
+			Load("Collection");
+			GameObject[] rows = Rows();
+			Assert.True(Wait(() => rows.All(r => Tex(r, "Item_Img") != null)));
+			// Nothing listens: each file fails over and over.
+			Environment.SetEnvironmentVariable("RESOURCE_URL", "http://127.0.0.1:1/");
+			Click(rows[0], "BtnDownLoad");
+			Assert.True(Wait(() => Tips().Length > 0));
+			// The server takes the connections and never answers: no progress for 10 s.
+			Environment.SetEnvironmentVariable("RESOURCE_URL", "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+			Click(rows[1], "BtnDownLoad");
+			float start = Time.time;
+			Assert.True(Wait(() => Tips().Length > 1, 15f));
+			Assert.True(Time.time - start > 9.9f);
+			Assert.Equal(new[] { "网络异常啦！要重新下载图集！", "网络异常啦！要重新下载图集！" }, Tips());
+			foreach (GameObject r in rows)
+			{
+				Assert.Equal(new[] { "下载\ndownload", "DownLoad", "" }, new[] { Text(r, Btn), Fn(r, "BtnDownLoad"), Fn(r) });
+				Assert.True(Go(r, "BtnDownLoad").GetComponent<BoxCollider>().enabled);
+				Assert.False(Go(r, "JinDuTiao").activeSelf);
+			}
+			Assert.Equal("00", PlayerPrefs.GetString("item1", "0") + PlayerPrefs.GetString("item2", "0"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("RESOURCE_URL", url);
+			silent.Stop();
+		}
 	}
 }
