@@ -217,4 +217,24 @@ public class CollectionTests
 			silent.Stop();
 		}
 	}
+
+	[Fact]
+	public void OpenLoadsTheRowsSceneFromTheRowAndItsOpenButton()
+	{
+		string data = Begin();
+		Downloaded(data, 1);
+		Downloaded(data, 2);
+		Load("Collection");
+		Assert.Equal(new[] { Open, Open }, Rows().Select(r => Text(r, Btn)));
+		Host.Click(Rows()[0]);
+		Assert.Equal("ARScene 1", Application.loadedLevelName + " " + GlobalManager.curItemID);
+		Load("Collection");
+		Host.Click(Go(Rows()[1], "BtnDownLoad"));
+		Assert.Equal("ARScene 2", Application.loadedLevelName + " " + GlobalManager.curItemID);
+		// Marked downloaded but its files are gone: the row offers Download and does not open.
+		Directory.Delete(data + "/CsInfo/2", true);
+		Load("Collection");
+		Host.Click(Rows()[1]);
+		Assert.Equal("Collection 下载", Application.loadedLevelName + " " + Text(Rows()[1], Btn));
+	}
 }
