@@ -397,7 +397,8 @@ public class HandleMessage:MonoBehaviour
 				LoadCollection.UpdateCollectionData(msgd);
 				break;
 			case 5:
-				GameObject.Find("UIMyCollections").GetComponent<LoadMyCollection>().UpdateCollectionData(msgd);
+				if (GameObject.Find("UIMyCollections") != null)
+					GameObject.Find("UIMyCollections").GetComponent<LoadMyCollection>().UpdateCollectionData(msgd);
 				break;
 			case 6:
 				GameObject.FindGameObjectWithTag("DownLoadObj").GetComponent<DownLoadObject>().UpdateCsInfoData(msgd);

@@ -195,8 +195,8 @@ public class UIMyCollection : MonoBehaviour
         {
             for (int i = downLoadID; i < objCount; i++)
             {
-                string temptypeLogoName = XmlType.GetTypeObj(arIDarray[downLoadID]).namelogo;
-                if (File.Exists(GlobalManager.datapath + "CsType/" + temptypeLogoName))
+                string temptypeLogoName = XmlCollection.GetCsInfo(arIDarray[downLoadID]).logo;
+                if (File.Exists(GlobalManager.datapath + "Collections/" + temptypeLogoName))
                 {
                     break;
                 }

@@ -3,26 +3,29 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Collection jobs: the list (New, Hot, Category, Search), downloading a collection, opening it.
+// Collection jobs: the list (New, Hot, Category, Search), downloading a collection, opening it, My collections.
 public class CollectionTests
 {
 	const string Tab = " UISprite UIImageButton(normalSprite=n, pressedSprite=p) UIButtonMessage(target=., functionName=";
 	const string ListScene = "UICollection UICollection(UIGrid=Panel/Grid, TipsObj=Tips, TitleObject=Title) LoadCollection\n  Panel UIPanel\n    Grid UIGrid\n  Tips\n  Title UITexture\n"
 		+ "  Btn1_New" + Tab + "OnClickNew)\n  Btn2_Hot" + Tab + "OnClickHot)\n  Btn3_FenLei" + Tab + "OnClickCategory)\n  Btn4_Search" + Tab + "ShowSearchPanel)\n"
 		+ "  SearchPanel UISearchPanel Transform(localPosition=0|-130|0)\n    SearchLabel UILabel\n    BtnSearch UIButtonMessage(target=., functionName=OnClickSearch)";
+	const string MyBookScene = "UIMyCollections UIMyCollection(UIGrid=Panel/Grid, TipsObj=Tips) LoadMyCollection KeyboardEvent(BackBtn=Back)\n"
+		+ "  Panel UIPanel\n    Grid UIGrid\n  Tips\n  Back SenceChange UIButtonMessage(functionName=ChangeSence)";
 	const string Open = "打开\nopen", Btn = "BtnDownLoad/Label";
 
-	// A fresh world with the catalogues loaded as Menu does, the kept object of the first scene, and the list scene.
+	// A fresh world with the catalogues loaded as Menu does, the kept object of the first scene, and the two scenes.
 	static string Begin(bool online = true)
 	{
 		string data = World.Begin(online);
 		Assert.True(!online || Wait(() => Game.socket.isConnected, 30f));
 		World.Catalogues();
 		XmlNewHot.LoadXml(); XmlType.LoadXml(); XmlCards.LoadXml(); XmlCollection.LoadXml();
-		Host.SceneBuilder = name => { if (name == "Collection") Host.Build(ListScene); };
+		Host.SceneBuilder = name => { if (name == "Collection") Host.Build(ListScene); if (name == "MyBook") Host.Build(MyBookScene); };
 		Host.Build("Main DontDestroy HandleMessage");
 		return data;
 	}
@@ -38,6 +41,7 @@ public class CollectionTests
 	static void Click(GameObject g, string path = null) { Host.Click(Go(g, path)); Host.Step(0.02f); }
 	static void Click(string path) { Click(GameObject.Find(path)); }
 	static string[] Tips() { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.transform.parent && l.transform.parent.name == "UI_Dialog_CommonTips").Select(l => l.text).ToArray(); }
+	static int Replies() { lock (Host.Log) return Host.Log.Count(l => l.StartsWith("reve ")); }
 	static string Server(string path) { return Path.Combine(World.DataRoot, "android", path); }
 
 	// The files under a folder, by relative path, with their contents.
@@ -124,7 +128,7 @@ public class CollectionTests
 	}
 
 	[Fact]
-	public void OfflineListShowsCachedCoversAndTheNoticeOnceAndDownloadShowsTheTip()
+	public void OfflineListsShowCachedCoversAndTheNoticeOnceAndDownloadShowsTheTip()
 	{
 		string data = Begin(false);
 		File.Copy(Server("Collections/cs_1.png"), data + "/Collections/cs_1.png");
@@ -139,6 +143,12 @@ public class CollectionTests
 		Load("Collection");
 		Host.Run(2f);
 		Assert.Empty(Tips());
+		// My collections with no network shows the cached cover.
+		Application.internetReachability = NetworkReachability.NotReachable;
+		XmlCards.GetCard(103).activeBool = XmlCards.GetCard(201).activeBool = true;
+		Load("MyBook");
+		Host.Run(1f);
+		Assert.Equal(new[] { "cs_1.png", null }, new[] { "CsObj1", "CsObj2" }.Select(n => Tex(GameObject.Find(n), "Item_Img")));
 	}
 
 	[Fact]
@@ -236,5 +246,57 @@ public class CollectionTests
 		Load("Collection");
 		Host.Click(Rows()[1]);
 		Assert.Equal("Collection 下载", Application.loadedLevelName + " " + Text(Rows()[1], Btn));
+	}
+
+	[Fact]
+	public void MyCollectionsListOpenDownloadDeleteUpdateAndBack()
+	{
+		string data = Begin();
+		XmlCards.GetCard(103).activeBool = XmlCards.GetCard(201).activeBool = true;
+		Downloaded(data, 1);
+		File.WriteAllText(data + "/FreeAR.xml", "<root><e id=\"101\" order=\"1\" /><e id=\"201\" order=\"2\" /></root>");
+		Load("MyBook");
+		GameObject one = GameObject.Find("CsObj1"), two = GameObject.Find("CsObj2");
+		Assert.True(Wait(() => Tex(one, "Item_Img") == "cs_1.png" && Tex(two, "Item_Img") == "cs_2.png"));
+		Assert.Equal(new[] { "OpenCs", "ShowDelObj", "", "DownLoad", "下载\ndownload" }, new[] { Fn(one), Fn(one, "BtnDownLoad"), Fn(two), Fn(two, "BtnDownLoad"), Text(two, Btn) });
+		Assert.False(Go(GameObject.Find("UIMyCollections"), "Tips").activeSelf);
+
+		Click(two, "BtnDownLoad");
+		Assert.True(Wait(() => !Go(two, "BtnDownLoad").activeSelf));
+		Assert.Equal("OpenCs 1", Fn(two) + " " + PlayerPrefs.GetString("item2"));
+
+		Click(one, "BtnDownLoad");
+		Click("DelObjTip(Clone)/BtnCancel");
+		Assert.Null(GameObject.Find("DelObjTip(Clone)"));
+		Assert.True(Directory.Exists(data + "/CsInfo/1"));
+		Click(one, "BtnDownLoad");
+		Click("DelObjTip(Clone)/BtnOk");
+		Assert.Null(GameObject.Find("DelObjTip(Clone)"));
+		Assert.False(Directory.Exists(data + "/CsInfo/1"));
+		Assert.Equal(new[] { "0", "DownLoad", "xiazaianniu", "" }, new[] { PlayerPrefs.GetString("item1"), Fn(one, "BtnDownLoad"), Go(one, "BtnDownLoad").GetComponent<UIImageButton>().normalSprite, Fn(one) });
+		Assert.Matches("^<root>\\s*<e id=\"201\" order=\"2\" />\\s*</root>$", File.ReadAllText(data + "/FreeAR.xml"));
+
+		// Back while the server is slow: the listing replies come in Menu and must not hold up later ones.
+		int seen = Replies();
+		lock (typeof(StubServer).GetField("gate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(World.Server))
+		{
+			Load("MyBook");
+			Host.PressKey(KeyCode.Escape);
+			Host.Step();
+			Assert.Equal("Menu", Application.loadedLevelName);
+		}
+		Assert.True(Wait(() => Replies() >= seen + 2 && Game.listMsg.Count == 0));
+		File.WriteAllText(data + "/CsInfo/2/extra.jpg", "x");
+		Load("MyBook");
+		two = GameObject.Find("CsObj2");
+		Assert.True(Wait(() => Text(two, Btn) == "更新\nupdate"));
+		Assert.Equal("DownLoad", Fn(two, "BtnDownLoad"));
+		GlobalManager.FreeAR_Bool = true;
+		File.Delete(data + "/CsInfo/2/extra.jpg");
+		Load("MyBook");
+		Assert.False(GameObject.Find("CsObj2/BtnDownLoad"));
+		Host.PressKey(KeyCode.Escape);
+		Host.Step();
+		Assert.Equal("FreeAR", Application.loadedLevelName);
 	}
 }

@@ -64,6 +64,7 @@ public static class World
 		GlobalManager.VideoPlayFullScreenMode = GlobalManager.FirstPlay = GlobalManager.Found_Or_Lost = false;
 		GlobalManager.foundcount = 0;
 		QCARManager.Instance.Initialized = false;
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Game.socket.close();
 		Game.listMsg.Clear();
 		if (online)
