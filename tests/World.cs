@@ -42,7 +42,6 @@ public static class World
 	public static string Begin(bool online = true)
 	{
 		Host.Reset(Temp("data"));
-		Game.listMsg.Clear();
 		Game.role = null;
 		Game.roleData = null;
 		Game.tis.Clear();
@@ -56,13 +55,18 @@ public static class World
 		XmlAppInfo.appInfoList.Clear();
 		XmlNewHot.hotList.Clear();
 		XmlNewHot.newList.Clear();
+		LoadCollection.collectionFile.Clear();
+		LoadCollection.typeFile.Clear();
+		LoadMyCollection.collectionFile.Clear();
 		GlobalManager.resourceDestroy.Clear();
 		GlobalManager.curItemID = 0;
 		GlobalManager.PauseAR = GlobalManager.PauseMusic = GlobalManager.FreeAR_Bool = false;
 		GlobalManager.VideoPlayFullScreenMode = GlobalManager.FirstPlay = GlobalManager.Found_Or_Lost = false;
 		GlobalManager.foundcount = 0;
 		QCARManager.Instance.Initialized = false;
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Game.socket.close();
+		Game.listMsg.Clear();
 		if (online)
 		{
 			Game.newSocket("127.0.0.1", Server.GamePort);
