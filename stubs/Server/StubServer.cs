@@ -26,6 +26,8 @@ public class StubServer : IDisposable
 	readonly HashSet<string> usedFlags = new HashSet<string>();
 	readonly Random rnd = new Random();
 	volatile bool stopped;
+	// Every message the game dispatcher got, in order (tests read it under its lock).
+	public readonly List<CMsg> Got = new List<CMsg>();
 
 	public int GamePort { get { return ((IPEndPoint)game.LocalEndpoint).Port; } }
 	public int HttpPort { get { return ((IPEndPoint)http.LocalEndpoint).Port; } }
@@ -132,6 +134,7 @@ public class StubServer : IDisposable
 	{
 		lock (gate)
 		{
+			lock (Got) Got.Add(m);
 			switch (m.evt)
 			{
 				case 1000:
