@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // The test world: one stand-in server on loopback for the run (a copy of the sample data root, whose
@@ -50,6 +51,7 @@ public static class World
 		GameGlobalDate.CardListA.Clear();
 		GameGlobalDate.CardListB.Clear();
 		GameGlobalDate.CardListC.Clear();
+		typeof(UIMainMenu).GetField("XmlLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		XmlCards.cardsList.Clear();
 		XmlCollection.collectionList.Clear();
 		XmlType.xmltype.Clear();
