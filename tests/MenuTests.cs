@@ -7,14 +7,14 @@ using Xunit;
 // Main menu and version check: the kept object (message pump) and the Menu scene of example/Program.cs.
 public class MenuTests
 {
-	const string Menu = "Main HandleMessage\nUIMenu UIMainMenu(UGridObject=Panel/Grid)\n  Panel UIPanel\n    Grid UIGrid(cellWidth=720) LoadMenuUIGrid";
+	public const string Menu = "Main HandleMessage\nUIMenu UIMainMenu(UGridObject=Panel/Grid)\n  Panel UIPanel\n    Grid UIGrid(cellWidth=720) LoadMenuUIGrid";
 
 	static UITexture Img(int i) { return GameObject.Find("UIMenu/Panel/Grid").transform.GetChild(i).Find("Img").GetComponent<UITexture>(); }
 
-	public static string Tip(int from = 0)
+	// The text of the newest tip dialog, or null.
+	public static string Tip()
 	{
-		var tips = GameObject.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.transform.parent != null && l.transform.parent.name == "UI_Dialog_CommonTips").ToList();
-		return tips.Count > from ? tips[from].text : null;
+		return GameObject.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().LastOrDefault(l => l.transform.parent != null && l.transform.parent.name == "UI_Dialog_CommonTips")?.text;
 	}
 
 	[Fact]
