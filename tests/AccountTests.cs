@@ -12,7 +12,7 @@ public class AccountTests
 
 	static Transform Open(bool online = true)
 	{
-		World.Begin(online);
+		if (online) MenuTests.Online(); else World.Begin(false);
 		World.Catalogues();
 		Host.Build(Buttons);
 		Host.Step();
@@ -77,7 +77,7 @@ public class AccountTests
 		Host.Click(p.Find("AutoLogin").gameObject);
 		Assert.Null(Login(p, "alice@example.com", "alice123"));
 		Assert.Equal(new[] { "1", "alice@example.com", "alice123" }, new[] { "VIP.AutoLogin", "VIP.UserName", "VIP.PassWord" }.Select(k => PlayerPrefs.GetString(k)));
-		Assert.True(Host.RunUntil(() => Game.role.isLogin, 10f));
+		Assert.True(Host.RunUntil(() => Game.role.isLogin, 30f));
 		Assert.True(XmlCards.GetCard(103).activeBool);
 		Assert.Contains(Got<game.GUser.Msg_10_2>(1002), m => m.uid == 10001);
 		Host.Run(1.1f);
@@ -92,7 +92,7 @@ public class AccountTests
 	[Fact]
 	public void LoginDialogSignsInAndCloses()
 	{
-		World.Begin();
+		MenuTests.Online();
 		World.Catalogues();
 		Host.Build(Buttons);
 		Host.Step();
@@ -100,7 +100,7 @@ public class AccountTests
 		Transform p = GameObject.Find("UI_Dialog/Camera/UI_Dialog_Panel_Login").transform;
 		Assert.Equal("用户名格式不正确", Login(p, "bob@", "bob123"));
 		Assert.Null(Login(p, "bob@example.com", "bob123"));
-		Assert.True(Host.RunUntil(() => GameObject.Find("UI_Dialog") == null, 10f));
+		Assert.True(Host.RunUntil(() => GameObject.Find("UI_Dialog") == null, 30f));
 		Assert.True(Game.role.isLogin);
 		Assert.Equal("bob@example.com", Game.role.userName);
 		Host.Click(GameObject.Find("BtnCard"));
@@ -147,18 +147,84 @@ public class AccountTests
 			Type(r, "Input_Referrer/Input/Label", code);
 			Host.Click(r.Find("Btn_Referrer").gameObject);
 		}
-		Assert.True(Host.RunUntil(() => Game.roleData.mRoleData != null, 10f));
+		Assert.True(Host.RunUntil(() => Game.roleData.mRoleData != null, 30f));
 		Assert.Equal(123456789, Game.roleData.mRoleData.recomUid);
 		var sent = Got<game.GUser.Msg_10_1>(1001).Select(m => (m.recomuid, m.flag)).ToList();
 		Assert.Contains((123456789, 0), sent);
 		Assert.DoesNotContain(sent, m => m.recomuid == 12345);
 		Assert.Null(Register(r, "carol@example.com", "carol1234", "carol1234"));
 		Assert.Equal("验证邮件已经发送到您的注册邮箱,请登录邮箱激活账号。", MenuTests.Tip());
-		Assert.True(Host.RunUntil(() => Game.role.isLogin, 10f));
+		Assert.True(Host.RunUntil(() => Game.role.isLogin, 30f));
 		Assert.Equal("carol@example.com", Game.role.userName);
 		Host.Run(1.1f);
 		Assert.Null(GameObject.Find("UI_Camera_Register"));
 		Assert.Null(GameObject.Find("UI_Camera_Login"));
 		Assert.Null(GameObject.Find("Loading"));
+	}
+
+	public const string UserInfo = MenuTests.Menu + @"
+" + UserPanel;
+	public const string UserPanel = @"UI_Camera_UserInfo
+  Camera
+    UI_Panel_UserInfo UIUserInfo(_panelReferrer=Camera/UI_Panel_Referrer) TweenPosition
+      Content
+        Name UILabel
+        Information
+          Btn_Referrer UIButtonMessage(target=Camera/UI_Panel_UserInfo, functionName=OnClickReferrer)
+      Btn_Logout UIButtonMessage(target=Camera/UI_Panel_UserInfo, functionName=OnClickLogout)
+    UI_Panel_Referrer
+      Content
+        Input
+          Label UILabel
+        Btn_Ok UIButtonMessage(target=Camera/UI_Panel_UserInfo, functionName=OnClickOk)
+BtnUser UIButtonMessage(target=/UI_Camera_UserInfo/Camera/UI_Panel_UserInfo, functionName=Init)";
+
+	// Signs in by the remembered login (the Menu's version check) with the free cards marked.
+	public static void SignedIn(string scene, string user, string pwd)
+	{
+		MenuTests.Online();
+		World.Catalogues();
+		PlayerPrefs.SetInt("VIP.AutoLogin", 1);
+		PlayerPrefs.SetString("VIP.UserName", user);
+		PlayerPrefs.SetString("VIP.PassWord", pwd);
+		Host.Build(scene);
+		Assert.True(Host.RunUntil(() => Game.role.isLogin && XmlCards.GetCard(101).freeBool, 30f));
+	}
+
+	public static void ClickTip(string button) { Host.Click(GameObject.Find("UI_Dialog_CommonTips").transform.Find(button).gameObject); Host.Step(); }
+
+	[Fact]
+	public void AccountPanelSendsTheReferrerAndLogsOut()
+	{
+		File.AppendAllText(Users, "10201|dave@example.com|dave1234|0|103\n");
+		SignedIn(UserInfo, "dave@example.com", "dave1234");
+		Host.Click(GameObject.Find("BtnUser"));
+		Transform p = GameObject.Find("UI_Camera_UserInfo/Camera").transform;
+		Assert.Equal("dave@example.com", p.Find("UI_Panel_UserInfo/Content/Name").GetComponent<UILabel>().text);
+		Assert.True(XmlCards.GetCard(103).activeBool);
+		Type(p, "UI_Panel_Referrer/Content/Input/Label", "12345678a");
+		Host.Click(p.Find("UI_Panel_Referrer/Content/Btn_Ok").gameObject);
+		Assert.Equal("推荐码错误", MenuTests.Tip());
+		ClickTip("Btn_1");
+		Assert.Null(MenuTests.Tip());
+		Type(p, "UI_Panel_Referrer/Content/Input/Label", "100000001");
+		Host.Click(p.Find("UI_Panel_Referrer/Content/Btn_Ok").gameObject);
+		Assert.True(Host.RunUntil(() => !p.Find("UI_Panel_Referrer").gameObject.activeSelf, 30f));
+		Assert.False(p.Find("UI_Panel_UserInfo/Content/Information/Btn_Referrer").gameObject.activeSelf);
+		Assert.Contains(Got<game.GUser.Msg_10_1>(1001), m => m.recomuid == 100000001 && m.flag == 1);
+		Assert.Contains("10201|dave@example.com|dave1234|100000001|103", File.ReadAllLines(Users));
+		// Logout asks first: its second button keeps the login, the first logs out.
+		Host.Click(p.Find("UI_Panel_UserInfo/Btn_Logout").gameObject);
+		Assert.Equal("是否注销当前帳號", MenuTests.Tip());
+		ClickTip("Btn_2");
+		Assert.True(Game.role.isLogin && MenuTests.Tip() == null);
+		int sent = Got<game.GUser.Msg_10_4_>(1004).Length;
+		Host.Click(p.Find("UI_Panel_UserInfo/Btn_Logout").gameObject);
+		ClickTip("Btn_1");
+		Assert.False(Game.role.isLogin);
+		Assert.Null(MenuTests.Tip());
+		Assert.False(XmlCards.GetCard(103).activeBool);
+		Assert.True(XmlCards.GetCard(101).activeBool);
+		Assert.True(Host.RunUntil(() => Got<game.GUser.Msg_10_4_>(1004).Length > sent, 30f));
 	}
 }

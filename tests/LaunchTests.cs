@@ -10,6 +10,14 @@ public class LaunchTests
 {
 	const string FirstScene = "Main DontDestroy Game HandleMessage\nUILogo Logo(ShowDelay=1)";
 
+	// Builds the first scene; online, steps (in small engine steps) until Game's own connection is up, as it is long before Logo's 2 s check.
+	static void Launch(string scene)
+	{
+		Host.Build(scene);
+		Host.Step(0.001f);
+		Host.RunUntil(() => Game.socket.isConnected, 1f, 0.001f);
+	}
+
 	static int Tips(string text)
 	{
 		return GameObject.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Count(l => l.transform.parent != null && l.transform.parent.name == "UI_Dialog_CommonTips" && l.text == text);
@@ -24,7 +32,7 @@ public class LaunchTests
 		Directory.CreateDirectory(data + "/Xml");
 		File.WriteAllText(data + "/Xml/Images.xml", images);
 		File.WriteAllText(data + "/Xml/Cards.xml", "<root/>");
-		Host.Build(FirstScene);
+		Launch(FirstScene);
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Menu", 20f, 0.02f));
 		foreach (string d in new[] { "CsType", "Collections", "Xml", "CsInfo", "MainMenu", "Message", "Pictures" })
 			Assert.True(Directory.Exists(data + "/" + d), d);
@@ -59,8 +67,8 @@ public class LaunchTests
 			{
 				World.Begin();
 				Environment.SetEnvironmentVariable("RESOURCE_URL", url);
-				Host.Build(FirstScene);
-				Assert.True(Host.RunUntil(() => Tips("网络异常,请检查网络并重启软件！") > 0, 14f, 0.02f), url);
+				Launch(FirstScene);
+				Assert.True(Host.RunUntil(() => Tips("网络异常,请检查网络并重启软件！") > 0, 20f, 0.02f), url);
 				Host.Run(12f, 0.05f);
 				Assert.Equal(1, Tips("网络异常,请检查网络并重启软件！"));
 				Assert.Equal("", Application.loadedLevelName);

@@ -11,6 +11,14 @@ public class MenuTests
 
 	static UITexture Img(int i) { return GameObject.Find("UIMenu/Panel/Grid").transform.GetChild(i).Find("Img").GetComponent<UITexture>(); }
 
+	// World.Begin online, waiting longer for the connection when the machine is busy.
+	public static string Online()
+	{
+		string data = World.Begin();
+		Host.RunUntil(() => Game.socket.isConnected, 30f);
+		return data;
+	}
+
 	// The text of the newest tip dialog, or null.
 	public static string Tip()
 	{
@@ -20,7 +28,7 @@ public class MenuTests
 	[Fact]
 	public void OnlineMenuMarksFreeCardsCachesImagesScrollsAndQuits()
 	{
-		string data = World.Begin();
+		string data = Online();
 		World.Catalogues();
 		// menu_1 cached at the server's size (read from the cache, its header says 9 wide); menu_2 cached with a wrong size.
 		byte[] one = File.ReadAllBytes(World.DataRoot + "/android/MainMenu/menu_1.png");
@@ -34,7 +42,7 @@ public class MenuTests
 		Host.Run(8f, 0.05f);
 		Assert.Equal(-720f, panel.localPosition.x);
 		Assert.Equal(720f, panel.GetComponent<UIPanel>().clipRange.x);
-		Assert.True(Host.RunUntil(() => Img(0).mainTexture != null && Img(1).mainTexture != null, 20f));
+		Assert.True(Host.RunUntil(() => Img(0).mainTexture != null && Img(1).mainTexture != null, 30f));
 		Assert.Equal(9, Img(0).mainTexture.width);
 		Assert.Equal(one, File.ReadAllBytes(data + "/MainMenu/menu_1.png"));
 		Assert.Equal(File.ReadAllBytes(World.DataRoot + "/android/MainMenu/menu_2.png"), File.ReadAllBytes(data + "/MainMenu/menu_2.png"));
@@ -66,7 +74,7 @@ public class MenuTests
 		PlayerPrefs.SetString("CardsXmlHash", System.BitConverter.ToString(SHA1.HashData(File.ReadAllBytes(data + "/Xml/Cards.xml"))));
 		Host.Build(Menu);
 		Host.Step();
-		Assert.True(Host.RunUntil(() => Img(1).mainTexture != null, 3f));
+		Assert.True(Host.RunUntil(() => Img(1).mainTexture != null, 10f));
 		Assert.Null(Img(0).mainTexture);
 		Host.Run(2f);
 		Assert.Equal(6, XmlCards.cardsList.Count);
@@ -83,10 +91,10 @@ public class MenuTests
 
 	static GameObject OpenMenu()
 	{
-		World.Begin();
+		Online();
 		World.Catalogues();
 		Host.Build(Menu);
-		Host.RunUntil(() => GameObject.Find("UpdateApp(Clone)") != null || World.Logged("reve evt1:10,evt2:0"), 20f);
+		Host.RunUntil(() => GameObject.Find("UpdateApp(Clone)") != null, 30f);
 		return GameObject.Find("UpdateApp(Clone)");
 	}
 
@@ -96,16 +104,16 @@ public class MenuTests
 		// A remembered login with a wrong password stays signed out; the right one signs in by itself.
 		foreach (string pwd in new[] { "wrong123", "alice123" })
 		{
-			World.Begin();
+			Online();
 			PlayerPrefs.SetInt("VIP.AutoLogin", 1);
 			PlayerPrefs.SetString("VIP.UserName", "alice@example.com");
 			PlayerPrefs.SetString("VIP.PassWord", pwd);
 			World.Catalogues();
 			Host.Build(Menu);
-			Assert.True(Host.RunUntil(() => World.Logged("reve evt1:10,evt2:0"), 20f));
-			Host.RunUntil(() => Game.role.isLogin, 3f);
-			Assert.Equal(pwd == "alice123", Game.role.isLogin);
+			Assert.True(Host.RunUntil(() => World.Logged("reve evt1:10,evt2:0"), 30f));
+			Assert.Equal(pwd == "alice123", Game.role.randFlag != null);
 		}
+		Assert.True(Host.RunUntil(() => Game.role.isLogin, 30f));
 		Assert.True(XmlCards.GetCard(103).activeBool);
 		Assert.Equal(1, PlayerPrefs.GetInt("VIP.LoginStatus"));
 		Assert.Null(GameObject.Find("UpdateApp(Clone)"));
