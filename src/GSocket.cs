@@ -40,8 +40,10 @@ public class GSocket
 	/// </summary>
 	public GSocket (string host, int port,bool reConn)
 	{
-		StartClient(host,port);
+		// Marked and made the game's socket before connecting: the connect can complete at once.
 		this.reConn = reConn;
+		Game.socket = this;
+		StartClient(host,port);
 	}
 
 	public void StartClient (string host, int port) {

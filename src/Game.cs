@@ -110,7 +110,7 @@ public class Game : MonoBehaviour
     }
     public static void reConnection()
     {
-        int now = DateTime.Now.Second;
+        int now = Environment.TickCount / 1000;
         if (Math.Abs(now - beforReconnTime) < 5)
         {
             return;

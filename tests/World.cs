@@ -52,6 +52,7 @@ public static class World
 		GameGlobalDate.CardListB.Clear();
 		GameGlobalDate.CardListC.Clear();
 		typeof(UIMainMenu).GetField("XmlLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(Game).GetField("beforReconnTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		XmlCards.cardsList.Clear();
 		XmlCollection.collectionList.Clear();
 		XmlType.xmltype.Clear();

@@ -1,0 +1,92 @@
+using System.Linq;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+// Server events (the message pump, the socket, the loading overlay) and the status label.
+public class EventTests
+{
+	static int Replies(string code) { lock (Host.Log) return Host.Log.Count(l => l == "reve evt1:" + code); }
+
+	[Fact]
+	public void RepliesShowTipsAndCloseTheirLoadingOverlay()
+	{
+		MenuTests.Online();
+		World.Catalogues();
+		Host.Build(MenuTests.Menu);
+		Assert.True(Host.RunUntil(() => Replies("10,evt2:0") == 1, 30f));
+		// A tip-only reply shows as a dialog (with its wording mended) and closes the overlay of its own code.
+		HandleMessage.SendLogin(10001, "zzzzzz");
+		Assert.Equal("1002", GameObject.Find("Loading/Label").GetComponent<UILabel>().text);
+		Assert.True(Host.RunUntil(() => MenuTests.Tip() != null, 30f));
+		Assert.Equal("登錄失败，请重新登錄", MenuTests.Tip());
+		Assert.Null(GameObject.Find("Loading"));
+		// The overlay waiting for 20_4 stays through a 10_0 reply and goes with its own.
+		HandleMessage.sendGetVersionData();
+		HandleMessage.SendActiveCard("NOPE0000");
+		Assert.True(Host.RunUntil(() => Replies("10,evt2:0") == 2, 30f));
+		Assert.NotNull(GameObject.Find("Loading"));
+		Assert.True(Host.RunUntil(() => GameObject.Find("Loading") == null, 30f));
+		Assert.Equal("激活码不存在", MenuTests.Tip());
+		// An overlay for a pair closes on any reply in either hundred.
+		HandleMessage.ShowLoading(2, 10, 20);
+		Assert.Equal("1000/2000", GameObject.Find("Loading/Label").GetComponent<UILabel>().text);
+		HandleMessage.sendGetVersionData();
+		Assert.True(Host.RunUntil(() => GameObject.Find("Loading") == null, 30f));
+	}
+
+	[Fact]
+	public void LostConnectionSignsInAgainAndServerLogoutSignsOut()
+	{
+		AccountTests.SignedIn(MenuTests.Menu, "alice@example.com", "alice123");
+		GSocket lost = Game.socket;
+		int logins = AccountTests.Got<game.GUser.Msg_10_2>(1002).Length;
+		lost.socket.Shutdown(SocketShutdown.Both);
+		HandleMessage.sendGetVersionData();
+		Assert.NotSame(lost, Game.socket);
+		Assert.True(Host.RunUntil(() => AccountTests.Got<game.GUser.Msg_10_2>(1002).Length > logins && Game.listMsg.Count == 0, 30f));
+		Host.Step();
+		Assert.True(Game.role.isLogin && Game.socket.isConnected);
+		// The same account signs in elsewhere: the server's 10_4 signs this one out with its tip, and the client answers it.
+		int outs = AccountTests.Got<game.GUser.Msg_10_4_>(1004).Length;
+		net.GHttp.Post(10, 2, new game.GUser.Msg_10_2 { uid = Game.role.userId, randFlag = Game.role.randFlag });
+		Assert.True(Host.RunUntil(() => MenuTests.Tip() != null, 30f));
+		Assert.Equal("您的账号已在别处登录", MenuTests.Tip());
+		Assert.True(Game.role.isLogout && !Game.role.isLogin);
+		Assert.False(XmlCards.GetCard(103).activeBool);
+		Assert.True(Host.RunUntil(() => AccountTests.Got<game.GUser.Msg_10_4_>(1004).Length > outs, 30f));
+	}
+
+	[Fact]
+	public void MoreThanThirtySendsWithinTwoSecondsQuit()
+	{
+		MenuTests.Online();
+		Host.Build(AccountTests.UserPanel);
+		Transform ok = GameObject.Find("UI_Camera_UserInfo/Camera/UI_Panel_Referrer/Content/Btn_Ok").transform;
+		AccountTests.Type(ok.parent, "Input/Label", "100000002");
+		for (int i = 0; i < 30; i++) Host.Click(ok.gameObject);
+		Assert.False(Host.Quit);
+		Host.Click(ok.gameObject);
+		Assert.True(Host.Quit);
+	}
+
+	[Fact]
+	public void StatusLabelShowsEachStateOnce()
+	{
+		World.Begin(false);
+		Host.Build("Main HandleMessage\nBtnStatus UIImageButton\n  Bg UISprite\n  Label UILabel LoginStatus(bg=Bg, btn=.)");
+		UILabel label = GameObject.Find("BtnStatus/Label").GetComponent<UILabel>();
+		UIImageButton btn = label.GetComponent<LoginStatus>().btn;
+		string Seen() { Host.Run(0.3f); return label.text + " " + btn.normalSprite + " " + btn.target.spriteName; }
+		Assert.Equal("網絡已斷開 btn_Logo_1 btn_Logo_1", Seen());
+		Game.newSocket("127.0.0.1", World.Server.GamePort);
+		Host.RunUntil(() => Game.socket.isConnected, 30f);
+		Assert.Equal("未登錄 btn_Logo_1 btn_Logo_1", Seen());
+		Game.role.isLogin = true;
+		Assert.Equal("已登錄 btn_Logo_0 btn_Logo_0", Seen());
+		Assert.Equal(new Color(0f, 1f, 1f), label.color);
+		HandleMessage.SendLogout();
+		Assert.Equal("未登錄 btn_Logo_1 btn_Logo_1", Seen());
+		lock (Host.Log) Assert.Equal(new[] { 1, 2, 1 }, new[] { "网络已断开", "未登录", "已登錄" }.Select(t => Host.Log.Count(l => l == t)));
+	}
+}
