@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // The test world: one stand-in server on loopback for the run (a copy of the sample data root, whose
@@ -49,6 +50,8 @@ public static class World
 		GameGlobalDate.CardListA.Clear();
 		GameGlobalDate.CardListB.Clear();
 		GameGlobalDate.CardListC.Clear();
+		typeof(UIMainMenu).GetField("XmlLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(Game).GetField("beforReconnTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		XmlCards.cardsList.Clear();
 		XmlCollection.collectionList.Clear();
 		XmlType.xmltype.Clear();
