@@ -73,7 +73,7 @@ public static class World
 		if (online)
 		{
 			Game.newSocket("127.0.0.1", Server.GamePort);
-			Host.RunUntil(() => Game.socket.isConnected, 10f);
+			Host.RunUntil(() => Game.socket.isConnected, 30f, 0.02f);
 		}
 		else
 		{
