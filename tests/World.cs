@@ -23,6 +23,10 @@ public static class World
 		Environment.SetEnvironmentVariable("RESOURCE_URL", http + "/");
 	}
 
+	// The settings are in place before any test touches the app's classes, which read them once.
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void Settings() { }
+
 	public static string Temp(string name)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "cardtests", name + "-" + Guid.NewGuid().ToString("N"));
