@@ -227,4 +227,20 @@ BtnUser UIButtonMessage(target=/UI_Camera_UserInfo/Camera/UI_Panel_UserInfo, fun
 		Assert.True(XmlCards.GetCard(101).activeBool);
 		Assert.True(Host.RunUntil(() => Got<game.GUser.Msg_10_4_>(1004).Length > sent, 30f));
 	}
+	[Fact]
+	public void SigningInInTheCardSceneUnlocksTheCardsNowActive()
+	{
+		MenuTests.Online();
+		World.Catalogues();
+		XmlCards.LoadXml();
+		File.AppendAllText(Users, "10077|erin@example.com|erin123|0|103\n");
+		Host.Build("Main DontDestroy HandleMessage");
+		Host.SceneBuilder = name => Host.Build("Panel\nUICards UICards\n  Card103 UIBigCard(cardID=103, Locked=Card103/Lock)\n    Lock\n"
+			+ "BigCard UIBigCard(cardID=104, Locked=Lock)\n  Lock\nBtnLogin BtnEvent UIButtonMessage(functionName=TipLoginWindow)");
+		Application.LoadLevel("ARCard");
+		Host.Click(GameObject.Find("BtnLogin"));
+		Login(GameObject.Find("UI_Camera_Login/Camera/Anchor/UI_Panel_Login").transform, "erin@example.com", "erin123");
+		Assert.True(Host.RunUntil(() => GameObject.Find("UICards/Card103/Lock") == null, 30f, 0.02f));
+		Assert.NotNull(GameObject.Find("BigCard/Lock"));
+	}
 }

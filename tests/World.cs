@@ -47,6 +47,7 @@ public static class World
 	public static string Begin(bool online = true)
 	{
 		Host.Reset(Temp("data"));
+		Host.SceneBuilder = null;
 		Game.role = null;
 		Game.roleData = null;
 		Game.tis.Clear();
