@@ -89,4 +89,15 @@ public class EventTests
 		Assert.Equal("未登錄 btn_Logo_1 btn_Logo_1", Seen());
 		lock (Host.Log) Assert.Equal(new[] { 1, 2, 1 }, new[] { "网络已断开", "未登录", "已登錄" }.Select(t => Host.Log.Count(l => l == t)));
 	}
+	[Fact]
+	public void AppInfoListingKeepsTheFilesThatDifferFromTheLocalCopies()
+	{
+		string data = MenuTests.Online();
+		Host.Build("Main HandleMessage");
+		System.IO.Directory.CreateDirectory(data + "/AppInfo");
+		System.IO.File.Copy(World.DataRoot + "/android/MainMenu/menu_1.png", data + "/AppInfo/menu_1.png");
+		HandleMessage.sendGetMainMenuData("android/MainMenu", 9);
+		Assert.True(Host.RunUntil(() => UIAppInfo.appInfoFile.Contains("finish"), 30f));
+		Assert.Equal(new[] { "menu_2.png", "finish" }, UIAppInfo.appInfoFile);
+	}
 }
