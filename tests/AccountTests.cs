@@ -12,7 +12,7 @@ public class AccountTests
 
 	static Transform Open(bool online = true)
 	{
-		if (online) MenuTests.Online(); else World.Begin(false);
+		if (online) World.Begin(); else World.Begin(false);
 		World.Catalogues();
 		Host.Build(Buttons);
 		Host.Step();
@@ -92,7 +92,7 @@ public class AccountTests
 	[Fact]
 	public void LoginDialogSignsInAndCloses()
 	{
-		MenuTests.Online();
+		World.Begin();
 		World.Catalogues();
 		Host.Build(Buttons);
 		Host.Step();
@@ -182,7 +182,7 @@ BtnUser UIButtonMessage(target=/UI_Camera_UserInfo/Camera/UI_Panel_UserInfo, fun
 	// Signs in by the remembered login (the Menu's version check) with the free cards marked.
 	public static void SignedIn(string scene, string user, string pwd)
 	{
-		MenuTests.Online();
+		World.Begin();
 		World.Catalogues();
 		PlayerPrefs.SetInt("VIP.AutoLogin", 1);
 		PlayerPrefs.SetString("VIP.UserName", user);
@@ -230,7 +230,7 @@ BtnUser UIButtonMessage(target=/UI_Camera_UserInfo/Camera/UI_Panel_UserInfo, fun
 	[Fact]
 	public void SigningInInTheCardSceneUnlocksTheCardsNowActive()
 	{
-		MenuTests.Online();
+		World.Begin();
 		World.Catalogues();
 		XmlCards.LoadXml();
 		File.AppendAllText(Users, "10077|erin@example.com|erin123|0|103\n");

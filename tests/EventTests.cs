@@ -11,7 +11,7 @@ public class EventTests
 	[Fact]
 	public void RepliesShowTipsAndCloseTheirLoadingOverlay()
 	{
-		MenuTests.Online();
+		World.Begin();
 		World.Catalogues();
 		Host.Build(MenuTests.Menu);
 		Assert.True(Host.RunUntil(() => Replies("10,evt2:0") == 1, 30f));
@@ -60,7 +60,7 @@ public class EventTests
 	[Fact]
 	public void MoreThanThirtySendsWithinTwoSecondsQuit()
 	{
-		MenuTests.Online();
+		World.Begin();
 		Host.Build(AccountTests.UserPanel);
 		Transform ok = GameObject.Find("UI_Camera_UserInfo/Camera/UI_Panel_Referrer/Content/Btn_Ok").transform;
 		AccountTests.Type(ok.parent, "Input/Label", "100000002");
@@ -92,7 +92,7 @@ public class EventTests
 	[Fact]
 	public void AppInfoListingKeepsTheFilesThatDifferFromTheLocalCopies()
 	{
-		string data = MenuTests.Online();
+		string data = World.Begin();
 		Host.Build("Main HandleMessage");
 		System.IO.Directory.CreateDirectory(data + "/AppInfo");
 		System.IO.File.Copy(World.DataRoot + "/android/MainMenu/menu_1.png", data + "/AppInfo/menu_1.png");

@@ -11,14 +11,6 @@ public class MenuTests
 
 	static UITexture Img(int i) { return GameObject.Find("UIMenu/Panel/Grid").transform.GetChild(i).Find("Img").GetComponent<UITexture>(); }
 
-	// World.Begin online, waiting longer for the connection when the machine is busy.
-	public static string Online()
-	{
-		string data = World.Begin();
-		Host.RunUntil(() => Game.socket.isConnected, 30f);
-		return data;
-	}
-
 	// The text of the newest tip dialog, or null.
 	public static string Tip()
 	{
@@ -28,7 +20,7 @@ public class MenuTests
 	[Fact]
 	public void OnlineMenuMarksFreeCardsCachesImagesScrollsAndQuits()
 	{
-		string data = Online();
+		string data = World.Begin();
 		World.Catalogues();
 		// menu_1 cached at the server's size (read from the cache, its header says 9 wide); menu_2 cached with a wrong size.
 		byte[] one = File.ReadAllBytes(World.DataRoot + "/android/MainMenu/menu_1.png");
@@ -91,7 +83,7 @@ public class MenuTests
 
 	static GameObject OpenMenu()
 	{
-		Online();
+		World.Begin();
 		World.Catalogues();
 		Host.Build(Menu);
 		Host.RunUntil(() => GameObject.Find("UpdateApp(Clone)") != null, 30f);
@@ -104,7 +96,7 @@ public class MenuTests
 		// A remembered login with a wrong password stays signed out; the right one signs in by itself.
 		foreach (string pwd in new[] { "wrong123", "alice123" })
 		{
-			Online();
+			World.Begin();
 			PlayerPrefs.SetInt("VIP.AutoLogin", 1);
 			PlayerPrefs.SetString("VIP.UserName", "alice@example.com");
 			PlayerPrefs.SetString("VIP.PassWord", pwd);

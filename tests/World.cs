@@ -78,7 +78,7 @@ public static class World
 		if (online)
 		{
 			Game.newSocket("127.0.0.1", Server.GamePort);
-			Host.RunUntil(() => Game.socket.isConnected, 30f, 0.02f);
+			Host.RunUntil(() => Game.socket.isConnected, 36f, 0.02f);
 		}
 		else
 		{
