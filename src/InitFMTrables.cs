@@ -28,37 +28,37 @@ public class InitFMTrables : MonoBehaviour
 
             RoleList _rl = new RoleList();
             _rl.FM = 0;
-            _rl.Name = "Classic_HotRod.unity3d";
+            _rl.Name = "Classic_HotRod";
             _rl.cardStyle = CardStyle.Card_A;
             CreateRoleMarker(markerTracker, _rl);
 
             _rl = new RoleList();
             _rl.FM = 1;
-            _rl.Name = "Classic_HotRod.unity3d";
+            _rl.Name = "Classic_HotRod";
             _rl.cardStyle = CardStyle.Card_B;
             CreateRoleMarker(markerTracker, _rl);
 
             _rl = new RoleList();
             _rl.FM = 2;
-            _rl.Name = "Classic_HotRod.unity3d";
+            _rl.Name = "Classic_HotRod";
             _rl.cardStyle = CardStyle.Card_C;
             CreateRoleMarker(markerTracker, _rl);
 
             RoleList _rl2 = new RoleList();
             _rl2.FM = 3;
-            _rl2.Name = "Prime_SoundWave.unity3d";
+            _rl2.Name = "Prime_SoundWave";
             _rl2.cardStyle = CardStyle.Card_A;
             CreateRoleMarker(markerTracker, _rl2);
 
             _rl2 = new RoleList();
             _rl2.FM = 4;
-            _rl2.Name = "Prime_SoundWave.unity3d";
+            _rl2.Name = "Prime_SoundWave";
             _rl2.cardStyle = CardStyle.Card_B;
             CreateRoleMarker(markerTracker, _rl2);
 
             _rl2 = new RoleList();
             _rl2.FM = 5;
-            _rl2.Name = "Prime_SoundWave.unity3d";
+            _rl2.Name = "Prime_SoundWave";
             _rl2.cardStyle = CardStyle.Card_C;
             CreateRoleMarker(markerTracker, _rl2);
         }
@@ -73,6 +73,7 @@ public class InitFMTrables : MonoBehaviour
             _markerBehaviour.gameObject.AddComponent<MyCommonTrable>();
             RoleList _rl = _markerBehaviour.GetComponent<MyCommonTrable>().UID;
             _rl.FM = _role.FM;
+            _rl.active = true;
             _rl.Name = _role.Name;
             _rl.cardStyle = _role.cardStyle;
         }

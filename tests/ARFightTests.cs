@@ -131,7 +131,7 @@ public class ARFightTests
 	}
 
 	[Fact]
-	public void InitFMTrablesCopiesItsShippedBundlesAndRegistersMarkersZeroToFive()
+	public void InitFMTrablesCopiesItsShippedBundlesAndItsMarkersShowAndAnimateTheTwoCharacters()
 	{
 		foreach (string missing in new[] { World.Temp("none"), null })
 		{
@@ -144,11 +144,22 @@ public class ARFightTests
 			string cache = GlobalManager.datapath + "CsInfo/0/android/";
 			Assert.Equal(missing == null, File.Exists(cache + "Classic_HotRod.unity3d") && File.Exists(cache + "Prime_SoundWave.unity3d"));
 			Assert.Equal(missing != null, World.Logged("文件不存在"));
-			Assert.Equal(Names("Classic_HotRod.unity3d", "Prime_SoundWave.unity3d"), Markers());
+			Assert.Equal(Names("Classic_HotRod", "Prime_SoundWave"), Markers());
 		}
+		// Each character's A marker shows its model, which its own B and C markers transform and attack.
+		See(0, S.TRACKED);
+		Assert.True(Host.RunUntil(() => Model(0) != null && Model(0).activeSelf, 2));
+		Assert.Equal("Classic_HotRod(Clone)", Model(0).name);
+		See(1, S.TRACKED);
+		Assert.True(Host.RunUntil(() => Form(0, 1), 2));
+		See(0, S.NOT_FOUND);
+		See(1, S.NOT_FOUND);
+		Assert.True(Host.RunUntil(() => !Model(0).activeSelf && GameGlobalDate.CardListB.Count == 0, 3));
 		See(3, S.TRACKED);
-		Host.Step();
-		Assert.True(UI("ActivePanel").activeSelf);
-		Assert.Null(Model(3));
+		Assert.True(Host.RunUntil(() => Model(3) != null && Model(3).activeSelf, 2));
+		Assert.Equal("Prime_SoundWave(Clone)", Model(3).name);
+		See(5, S.TRACKED);
+		Assert.True(Host.RunUntil(() => Fx(3, "Attack"), 2));
+		Assert.False(UI("ActivePanel").activeSelf);
 	}
 }
