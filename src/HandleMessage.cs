@@ -221,7 +221,8 @@ public class HandleMessage:MonoBehaviour
 	public static void RecvVersionData(CMsg msg)
     {
     	Msg_10_0_ _msg = Serializer.deserialize<Msg_10_0_>(msg.msgbody);
-		GameObject.Find("UIMenu").GetComponent<UIMainMenu>().UpdateVersionData(_msg);
+		if (GameObject.Find("UIMenu") != null)
+			GameObject.Find("UIMenu").GetComponent<UIMainMenu>().UpdateVersionData(_msg);
 	}
 	
 	public static void RecvReferrer(CMsg msg)
@@ -385,10 +386,12 @@ public class HandleMessage:MonoBehaviour
 		switch (msgd.optId)
 		{
 			case 1:
-				GameObject.Find("UILogo").GetComponent<Logo>().UpdateXmlData(msgd);
+				if (GameObject.Find("UILogo") != null)
+					GameObject.Find("UILogo").GetComponent<Logo>().UpdateXmlData(msgd);
 				break;
 			case 2:
-				GameObject.Find("UIMenu").GetComponent<UIMainMenu>().UpdateMainMenuData(msgd);
+				if (GameObject.Find("UIMenu") != null)
+					GameObject.Find("UIMenu").GetComponent<UIMainMenu>().UpdateMainMenuData(msgd);
 				break;
 			case 3:
 				LoadCollection.UpdateTypeData(msgd);

@@ -90,10 +90,14 @@ public class EventTests
 		lock (Host.Log) Assert.Equal(new[] { 1, 2, 1 }, new[] { "网络已断开", "未登录", "已登錄" }.Select(t => Host.Log.Count(l => l == t)));
 	}
 	[Fact]
-	public void AppInfoListingKeepsTheFilesThatDifferFromTheLocalCopies()
+	public void LateRepliesOfGoneScreensAreSkippedAndTheAppInfoListingKeepsTheFilesThatDiffer()
 	{
 		string data = World.Begin();
 		Host.Build("Main HandleMessage");
+		// Logo's and Menu's replies arrive with neither screen open: they are skipped, and later replies are still handled.
+		HandleMessage.sendGetMainMenuData("android/Xml", 1);
+		HandleMessage.sendGetMainMenuData("android/MainMenu", 2);
+		HandleMessage.sendGetVersionData();
 		System.IO.Directory.CreateDirectory(data + "/AppInfo");
 		System.IO.File.Copy(World.DataRoot + "/android/MainMenu/menu_1.png", data + "/AppInfo/menu_1.png");
 		HandleMessage.sendGetMainMenuData("android/MainMenu", 9);
