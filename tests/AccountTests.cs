@@ -132,6 +132,8 @@ public class AccountTests
 		Assert.True(r.Find("Btn_Register").GetComponent<UIImageButton>().isEnabled);
 		Host.Click(r.Find("Treaty").gameObject);
 		Assert.False(r.Find("Btn_Register").GetComponent<UIImageButton>().isEnabled);
+		// A disabled button takes no click.
+		Assert.Null(Register(r, "carol", "x", ""));
 		Host.Click(r.Find("Treaty").gameObject);
 		Assert.Equal("不多于30个字符, 可使用字母、数字、下划线", Register(r, new string('c', 20) + "@example.com", "x", ""));
 		Assert.Equal("邮箱格式不正确", Register(r, "carol", "x", ""));

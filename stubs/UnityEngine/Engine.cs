@@ -84,7 +84,7 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { Engine.keysNext.Add(key); }
 		public static void PressGui(string label) { Engine.guiNext.Add(label); }
-		public static void Click(GameObject go) { go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
+		public static void Click(GameObject go) { Collider c = go.GetComponent<Collider>(); if (c == null || c.enabled) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
 	}
 
 	static class Engine
