@@ -55,6 +55,7 @@ public class LibraryCallTests
 		Assert.Equal(new[] { "7", "8" }, o.getList("list").Select(x => x.get("id")));
 		Assert.Equal("b", o.getList("list")[1].get("n"));
 		Assert.Null(o.getList("code"));
+		Assert.Empty(new JSONObj("{\"uid\":\"1\",\"cards\":[]}").getList("cards"));
 		JSONObj w = new JSONObj();
 		Assert.Null(w.toString());
 		w.put("a", "1");

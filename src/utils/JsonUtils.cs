@@ -23,7 +23,7 @@ namespace utils
 
             List<JSONObj> ls = new List<JSONObj>();
             Int32 index = s.IndexOf(end) + 1;
-            while (index >= 0)
+            while (index > 0)
             {
                 String es = s.Substring(s.IndexOf(beg), index);
                 if (index + 1 <= s.Length)
