@@ -58,12 +58,17 @@ namespace net
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
             request.ContentLength = Encoding.UTF8.GetByteCount(postDataStr);
-            Stream myRequestStream = request.GetRequestStream();
-            StreamWriter myStreamWriter = new StreamWriter(myRequestStream, Encoding.GetEncoding("utf-8"));
-
-            myStreamWriter.Write(postDataStr);
-            myStreamWriter.Close();
-            return "";
+            // No byte-order mark: the body is exactly ContentLength bytes.
+            using (Stream myRequestStream = request.GetRequestStream())
+            using (StreamWriter myStreamWriter = new StreamWriter(myRequestStream, new UTF8Encoding(false)))
+            {
+                myStreamWriter.Write(postDataStr);
+            }
+            using (System.Net.WebResponse response = request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
         }
         public static byte[] requestPost(string url, byte[] data)
         {
