@@ -23,7 +23,7 @@ public class UIDialogLogin : MonoBehaviour {
         UILabel name_Error = _inputUserName.transform.FindChild("Label_Error").GetComponent<UILabel>();
         UILabel pwd_Error = _inputPassWord.transform.FindChild("Label_Error").GetComponent<UILabel>();
 
-        string str = GHttp.getStrByUrl(GHttp.plamUrl+"/UserSystem/client/user_login.action?platformId="+GHttp.plamId+"&username=" + name +"&password=" + pwd);
+        string str = GHttp.HttpPost(GHttp.plamUrl+"/UserSystem/client/user_login.action", "platformId="+GHttp.plamId+"&username=" + System.Uri.EscapeDataString(name) + "&password=" + System.Uri.EscapeDataString(pwd));
         name_Error.gameObject.SetActive(false);
         pwd_Error.gameObject.SetActive(false);
         if (str.Length > 1)
@@ -94,7 +94,7 @@ public class UIDialogLogin : MonoBehaviour {
 
     public void SendForgetPwd(string name)
     {
-        string msg = GHttp.getStrByUrl(GHttp.plamUrl+"/UserSystem/userSafe_retrievePwd.action?username=" + name);
+        string msg = GHttp.getStrByUrl(GHttp.plamUrl+"/UserSystem/userSafe_retrievePwd.action?username=" + System.Uri.EscapeDataString(name));
         if(msg.Length > 1){
 			 var jsonStrs = Json.Deserialize(msg) as Dictionary<string, object>;
 			 string status = jsonStrs["status"].ToString();

@@ -294,7 +294,7 @@ public class UIMainMenu : MonoBehaviour
         {
             return;
         }
-        string tempStr = net.GHttp.getStrByUrl(net.GHttp.plamUrl + "/UserSystem/client/user_login.action?platformId=" + net.GHttp.plamId + "&username=" + username+"&password=" + pwd);
+        string tempStr = net.GHttp.HttpPost(net.GHttp.plamUrl + "/UserSystem/client/user_login.action", "platformId=" + net.GHttp.plamId + "&username=" + System.Uri.EscapeDataString(username)+"&password=" + System.Uri.EscapeDataString(pwd));
         
         if (tempStr.Length > 1)
         {

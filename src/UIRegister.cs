@@ -163,7 +163,7 @@ public class UIRegister : MonoBehaviour {
 	
 	/// <summary>
 	/// Null and empty pass through unchanged; everything else is percent-encoded so characters like
-	/// &amp; or + in a password don't split the query string.
+	/// &amp; or + in a password don't split the form's parameters.
 	/// </summary>
 	string EscapeParam(string value){
 		if(string.IsNullOrEmpty(value)){
@@ -177,9 +177,7 @@ public class UIRegister : MonoBehaviour {
 	/// name is taken, "6" a server error. Any other short reply shows nothing.
 	/// </summary>
 	public void SendRegister(string name, string pwd){
-		byte[] datas = net.GHttp.getBytesByUrl(net.GHttp.plamUrl + "/UserSystem/client/user_register.action?platformId=" + net.GHttp.plamId + "&username=" + EscapeParam(name) + "&password=" + EscapeParam(pwd));
-		Encoding encode = Encoding.GetEncoding ("UTF-8");
-		string showDatas = encode.GetString(datas);
+		string showDatas = net.GHttp.HttpPost(net.GHttp.plamUrl + "/UserSystem/client/user_register.action", "platformId=" + net.GHttp.plamId + "&username=" + EscapeParam(name) + "&password=" + EscapeParam(pwd));
 		
 		//成功返回{"code":"1","bindingEmailTip":"验证邮件已经发送到您的注册邮箱,请登录邮箱激活账号。"}
 		if(showDatas.Length > 1){
@@ -211,7 +209,7 @@ public class UIRegister : MonoBehaviour {
 	/// is updated only after the login message is sent.
 	/// </summary>
 	public void SendLogin(string name, string pwd){
-		string sendlogin = net.GHttp.getStrByUrl(net.GHttp.plamUrl + "/UserSystem/client/user_login.action?platformId=" + net.GHttp.plamId + "&username=" + EscapeParam(name) + "&password=" + EscapeParam(pwd));
+		string sendlogin = net.GHttp.HttpPost(net.GHttp.plamUrl + "/UserSystem/client/user_login.action", "platformId=" + net.GHttp.plamId + "&username=" + EscapeParam(name) + "&password=" + EscapeParam(pwd));
 		WelraZo.Log("Recv Login");
 		if(sendlogin.Length > 1){
 			var dict = Json.Deserialize(sendlogin) as Dictionary<string, object>;

@@ -87,6 +87,8 @@ public class AccountTests
 		Login(p, "bob@example.com", "bob123");
 		Assert.Equal(0, PlayerPrefs.GetInt("VIP.AutoLogin"));
 		Assert.True(string.IsNullOrEmpty(PlayerPrefs.GetString("VIP.UserName")) && string.IsNullOrEmpty(PlayerPrefs.GetString("VIP.PassWord")));
+		// The password goes in the posted form, never in an address.
+		lock (World.Server.Targets) Assert.DoesNotContain(World.Server.Targets, t => t.Contains("password"));
 	}
 
 	[Fact]

@@ -28,6 +28,8 @@ public class StubServer : IDisposable
 	volatile bool stopped;
 	// Every message the game dispatcher got, in order (tests read it under its lock).
 	public readonly List<CMsg> Got = new List<CMsg>();
+	// Every HTTP request target (path and query) the server got, in order (tests read it under its lock).
+	public readonly List<string> Targets = new List<string>();
 
 	public int GamePort { get { return ((IPEndPoint)game.LocalEndpoint).Port; } }
 	public int HttpPort { get { return ((IPEndPoint)http.LocalEndpoint).Port; } }
@@ -276,6 +278,7 @@ public class StubServer : IDisposable
 	{
 		Stream s = tc.GetStream();
 		string[] req = Line(s).Split(' ');
+		lock (Targets) Targets.Add(req[1]);
 		Dictionary<string, string> h = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		for (string l; (l = Line(s)).Length > 0;) { int i = l.IndexOf(':'); if (i > 0) h[l.Substring(0, i).Trim()] = l.Substring(i + 1).Trim(); }
 		if (h.ContainsKey("Expect")) s.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
@@ -283,7 +286,9 @@ public class StubServer : IDisposable
 		ReadFull(s, body);
 		string[] pq = req[1].Split('?', 2);
 		string path = Uri.UnescapeDataString(pq[0]);
-		Dictionary<string, string> q = (pq.Length > 1 ? pq[1] : "").Split('&', StringSplitOptions.RemoveEmptyEntries)
+		// The user system takes its parameters from the query or, posted as a form, from the body.
+		string form = (pq.Length > 1 ? pq[1] : "") + (path.StartsWith("/UserSystem/") ? "&" + Encoding.UTF8.GetString(body) : "");
+		Dictionary<string, string> q = form.Split('&', StringSplitOptions.RemoveEmptyEntries)
 			.Select(x => x.Split('=', 2)).GroupBy(x => x[0]).ToDictionary(g => g.Key, g => WebUtility.UrlDecode(g.First().Length > 1 ? g.First()[1] : ""));
 		string user = q.TryGetValue("username", out string un) ? un : "", pwd = q.TryGetValue("password", out string pw) ? pw : "";
 		if (path.StartsWith("/UserSystem/")) { Text(s, UserSystem(path, user, pwd)); return; }
