@@ -22,6 +22,8 @@ public class UICollection : MonoBehaviour
 		bool LoadDataBool;
 		int downLoadID;
 		int btnID = 1;
+		float cellWidth, cellHeight;
+		string titleName;
 		private List<CollectionObj> collectionlistObj = new List<CollectionObj>();	
 	
 		void Awake()
@@ -30,6 +32,9 @@ public class UICollection : MonoBehaviour
 				// 1536x2048 screen gives 1536*1280/(768*2048) = 1.25.
 				scaleGameObject = Screen.width * 1280f / (768f * Screen.height);
 				GlobalManager.FreeAR_Bool = false;
+				// The row cell size the grid has in the scene; the category view changes it.
+				cellWidth = UIGrid.GetComponent<UIGrid>().cellWidth;
+				cellHeight = UIGrid.GetComponent<UIGrid>().cellHeight;
 		}
 		void Start()
 		{
@@ -54,9 +59,10 @@ public class UICollection : MonoBehaviour
 		{
 				GlobalManager.DestroyObject();
 				LoadDataBool = false;
-				// Stops image coroutines from the previous list, because they index objectArray
-				// through downLoadID.
+				// Stops image coroutines and the cover poll from the previous list, because they
+				// index objectArray through downLoadID.
 				StopAllCoroutines();
+				CancelInvoke("LoadCsPic");
 				StartCoroutine(LoadUITitle("title.png"));
 				objCount = collectionlistObj.Count;
 				arIDarray = new int[objCount];
@@ -64,6 +70,8 @@ public class UICollection : MonoBehaviour
 				int i = 0;
 				downLoadID = 0;
 				UIGrid.GetComponent<UIGrid>().maxPerLine = 1;
+				UIGrid.GetComponent<UIGrid>().cellWidth = cellWidth;
+				UIGrid.GetComponent<UIGrid>().cellHeight = cellHeight;
 				foreach (CollectionObj cs in collectionlistObj) {
 						arIDarray[i] = cs.id;
 						GameObject temp = Instantiate(Resources.Load("UIPrefabs/Collections/Collection")) as GameObject;
@@ -365,6 +373,7 @@ public class UICollection : MonoBehaviour
 		{
 				// Uses the cached title if it exists; otherwise it is fetched from the server and
 				// cached. The cached copy is not checked for staleness.
+				titleName = filename;
 				string titleIMg = "file://" + GlobalManager.datapath + "CsType/" + filename;
 				bool Updatebool = false;
 				if (!File.Exists(GlobalManager.datapath + "CsType/" + filename)) {
@@ -373,6 +382,9 @@ public class UICollection : MonoBehaviour
 				}
 				WWW titleWWW = new WWW(titleIMg);
 				yield return titleWWW;
+				// A title asked for meanwhile (a category's) is the one shown.
+				if (filename != titleName)
+						yield break;
 				if (titleWWW.error != null) {
 						PribetraDebug.Log("文件出错" + "file://" + GlobalManager.datapath + "CsType/" + filename);
 				} else {			
@@ -455,6 +467,7 @@ public class UICollection : MonoBehaviour
 				foreach (var go in GameObject.FindGameObjectsWithTag("TrackImage"))
 						Destroy(go);
 				StopAllCoroutines();
+				CancelInvoke("LoadCsPic");
 				UIGrid.GetComponent<UIGrid>().cellWidth = 240;
 				UIGrid.GetComponent<UIGrid>().cellHeight = 340;
 				UIGrid.GetComponent<UIGrid>().maxPerLine = 3;

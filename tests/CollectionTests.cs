@@ -11,7 +11,7 @@ using Xunit;
 public class CollectionTests
 {
 	const string Tab = " UISprite UIImageButton(normalSprite=n, pressedSprite=p) UIButtonMessage(target=., functionName=";
-	const string ListScene = "UICollection UICollection(UIGrid=Panel/Grid, TipsObj=Tips, TitleObject=Title) LoadCollection\n  Panel UIPanel\n    Grid UIGrid\n  Tips\n  Title UITexture\n"
+	const string ListScene = "UICollection UICollection(UIGrid=Panel/Grid, TipsObj=Tips, TitleObject=Title) LoadCollection\n  Panel UIPanel\n    Grid UIGrid(cellWidth=700, cellHeight=180)\n  Tips\n  Title UITexture\n"
 		+ "  Btn1_New" + Tab + "OnClickNew)\n  Btn2_Hot" + Tab + "OnClickHot)\n  Btn3_FenLei" + Tab + "OnClickCategory)\n  Btn4_Search" + Tab + "ShowSearchPanel)\n"
 		+ "  SearchPanel UISearchPanel Transform(localPosition=0|-130|0)\n    SearchLabel UILabel\n    BtnSearch UIButtonMessage(target=., functionName=OnClickSearch)";
 	const string MyBookScene = "UIMyCollections UIMyCollection(UIGrid=Panel/Grid, TipsObj=Tips) LoadMyCollection KeyboardEvent(BackBtn=Back)\n"
@@ -88,6 +88,9 @@ public class CollectionTests
 		Click(Rows()[1]);
 		Assert.Equal(new[] { "星空卡" }, Titles());
 		Assert.True(Wait(() => Tex(GameObject.Find("Title"), null) == "type_2_name.png"));
+		// The rows take the grid's own cell size again, not the categories' one.
+		UIGrid grid = GameObject.Find("UICollection/Panel/Grid").GetComponent<UIGrid>();
+		Assert.Equal(new[] { 700f, 180f, 1f }, new[] { grid.cellWidth, grid.cellHeight, grid.maxPerLine });
 
 		Transform panel = GameObject.Find("SearchPanel").transform;
 		Click("UICollection/Btn4_Search");
@@ -100,6 +103,24 @@ public class CollectionTests
 		Assert.Empty(Titles());
 		Click("UICollection/Btn4_Search");
 		Assert.True(Wait(() => panel.localPosition.y == -130, 1f));
+	}
+
+	[Fact]
+	public void TabsChosenBeforeTheCoverListingArrivesLoadOnlyTheShownList()
+	{
+		string data = Begin();
+		foreach (string f in new[] { "type_1.png", "type_1_name.png", "type_2.png", "type_2_name.png" })
+			File.Copy(Server("CsType/" + f), data + "/CsType/" + f);
+		// The server holds its replies: the list is left for the categories before the covers are listed.
+		lock (typeof(StubServer).GetField("gate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(World.Server))
+		{
+			Load("Collection");
+			Click("UICollection/Btn2_Hot");
+			Click("UICollection/Btn3_FenLei");
+			Assert.True(Wait(() => Rows().Length == 2 && Rows().All(r => Tex(r, "Img") != null && Tex(r, "Title_Img") != null)));
+		}
+		Assert.True(Wait(() => LoadCollection.collectionFile.Contains("finish")));
+		Assert.False(Wait(() => World.Logged("Exception") || Rows().Any(r => Tex(r, "Img") == null || Tex(r, "Title_Img") == null), 3f));
 	}
 
 	[Fact]
