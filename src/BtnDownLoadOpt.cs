@@ -95,7 +95,7 @@ public class BtnDownLoadOpt : MonoBehaviour
 		}
 		/// <summary>
 		/// Restores the Download state so the user can retry. Tapping the row is disabled because
-		/// there is nothing local to open.
+		/// there is nothing local to open. A waiting row starts, as after a success.
 		/// </summary>
 		void DownLoadFail()
 		{
@@ -107,6 +107,10 @@ public class BtnDownLoadOpt : MonoBehaviour
 				GetComponent<UIButtonMessage>().functionName = "DownLoad";
 				transform.parent.GetComponent<UIButtonMessage>().functionName = string.Empty;
 				PribetraDebug.Log("DownLoadFail");
+				GameObject[] tempDownLoadObj = GameObject.FindGameObjectsWithTag("JinDuTiao");
+				if (tempDownLoadObj.Length >= 1) {
+						tempDownLoadObj [0].GetComponent<DLprocessButton>().DownLoad();
+				}
 		}
 		void ShowDelObj()
 		{

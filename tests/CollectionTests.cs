@@ -226,14 +226,17 @@ public class CollectionTests
 			// Nothing listens: each file fails over and over.
 			Environment.SetEnvironmentVariable("RESOURCE_URL", "http://127.0.0.1:1/");
 			Click(rows[0], "BtnDownLoad");
-			Assert.True(Wait(() => Tips().Length > 0));
+			Click(rows[1], "BtnDownLoad");
+			Assert.Equal("等待中\nwaiting", Text(rows[1], Btn));
+			// The waiting row starts when the first fails, and fails too.
+			Assert.True(Wait(() => Tips().Length > 1));
 			// The server takes the connections and never answers: no progress for 10 s.
 			Environment.SetEnvironmentVariable("RESOURCE_URL", "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
 			Click(rows[1], "BtnDownLoad");
 			float start = Time.time;
-			Assert.True(Wait(() => Tips().Length > 1, 15f));
+			Assert.True(Wait(() => Tips().Length > 2, 15f));
 			Assert.True(Time.time - start > 9.9f);
-			Assert.Equal(new[] { "网络异常啦！要重新下载图集！", "网络异常啦！要重新下载图集！" }, Tips());
+			Assert.Equal(Enumerable.Repeat("网络异常啦！要重新下载图集！", 3), Tips());
 			foreach (GameObject r in rows)
 			{
 				Assert.Equal(new[] { "下载\ndownload", "DownLoad", "" }, new[] { Text(r, Btn), Fn(r, "BtnDownLoad"), Fn(r) });
