@@ -94,7 +94,9 @@ public class BtnEvent : MonoBehaviour
     //显示搜索框
     private void ShowSearchPanel()
     {
-        // Below -100 counts as hidden; the panel slides between -130 and 0.
+        // Below -100 counts as hidden; the panel slides between -130 and 0. A slide still running stops.
+        CancelInvoke("TeXiaShowSearchPanel");
+        CancelInvoke("TeXiaoHideSearchPanel");
         if (opt_object.transform.localPosition.y < -100)
         {
             levelName = "show";

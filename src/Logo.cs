@@ -65,8 +65,8 @@ public class Logo : MonoBehaviour {
 		{
 			DLoadSuccess();
 		}
-		// IsCheck starts the watchdog and progress checks in Update.
-		IsCheck = true;
+		// IsCheck starts the watchdog and progress checks in Update, while there are downloads.
+		IsCheck = ghttpDownLoad.Count > 0;
 	}
 	
 	float waitTime =0;
@@ -177,6 +177,7 @@ public class Logo : MonoBehaviour {
 	
 	void DLoadSuccess()
 	{
+		IsCheck = false;
 		Invoke("LoadScene",ShowDelay);
 	}
 	

@@ -16,6 +16,8 @@ public class UISearchPanel : MonoBehaviour
 		/// </summary>
 		public void ShowSearchPanel()
 		{
+				// A slide still running stops; the new one starts from its end.
+				CancelInvoke();
 				if (transform.localPosition.y < -100f) {
 						showBool = true;
 						pos = -130;

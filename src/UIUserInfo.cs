@@ -56,8 +56,8 @@ public class UIUserInfo : MonoBehaviour {
 	}
 	
 	public void OnClickLogout(){
-		// The confirm dialog calls back OnClickLogout on this object; its second button maps to
-		// OnClickOk.
+		// The confirm dialog's buttons send to the tips controller: OnClickLogout logs out, OnClickOk
+		// only closes the dialog.
 		HandleMessage.ShowMessageGui(2, "是否注销当前帳號", "OnClickLogout", "OnClickOk");
 	}
 	

@@ -46,16 +46,15 @@ public class XmlType
 
 
 		/// <summary>
-		/// FirstOrDefault returns null for an unknown id, so reading .name then throws; GetTypeObj
-		/// returns null instead.
+		/// An unknown id gives null, as GetTypeObj does.
 		/// </summary>
 		public static string GetName (int _objectid)
 		{
-				return xmltype.FirstOrDefault (glist => glist.id == _objectid).name;
+				return xmltype.FirstOrDefault (glist => glist.id == _objectid)?.name;
 		}
 
 		public static string GetEnName (int _objectid)
 		{
-				return xmltype.FirstOrDefault (glist => glist.id == _objectid).enname;
+				return xmltype.FirstOrDefault (glist => glist.id == _objectid)?.enname;
 		}
 }

@@ -102,6 +102,7 @@ public class testLocal : MonoBehaviour
 			print ("globalPos="+globalPos.x+","+globalPos.y);
 			 yield return new WaitForSeconds(2);
         }
+		StopGPS();
 		showDebuginfo("end");
 	
 	}
