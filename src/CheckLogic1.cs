@@ -50,13 +50,13 @@ public class CheckLogic1 : MonoBehaviour
         {
             string[] array = this.CardNoList.Split(new char[]{','});
             this.ModelArray = new GameObject[array.Length];
-            // Overrides the inspector array only when CardNoList is set. Matching is by substring,
-            // and the entries follow the order in which tagged objects are found.
+            // Overrides the inspector array only when CardNoList is set. Matching is by whole
+            // entry, and the entries follow the order in which tagged objects are found.
             GameObject[] array2 = GameObject.FindGameObjectsWithTag("Model");
             int num = 0;
             foreach (GameObject gameObject in array2)
             {
-                if (this.CardNoList.Contains(gameObject.GetComponent<ResetImageTartet>().objectID.ToString()))
+                if (System.Array.IndexOf(array, gameObject.GetComponent<ResetImageTartet>().objectID.ToString()) >= 0)
                 {
                     this.ModelArray[num] = gameObject;
                     num++;

@@ -45,13 +45,13 @@ public class CheckLogic2 : MonoBehaviour
         {
             string[] array = this.CardNoList.Split(new char[]{','});
             // The array length comes from the comma-separated entry count. It is filled with
-            // "Model" tagged objects whose objectID text occurs anywhere in CardNoList.
+            // "Model" tagged objects whose objectID is one of the entries of CardNoList.
             this.ModelArray = new GameObject[array.Length];
             GameObject[] array2 = GameObject.FindGameObjectsWithTag("Model");
             int num = 0;
             foreach (GameObject gameObject in array2)
             {
-                if (this.CardNoList.Contains(gameObject.GetComponent<ResetImageTartet>().objectID.ToString()))
+                if (System.Array.IndexOf(array, gameObject.GetComponent<ResetImageTartet>().objectID.ToString()) >= 0)
                 {
                     this.ModelArray[num] = gameObject;
                     num++;

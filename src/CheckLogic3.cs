@@ -51,7 +51,7 @@ public class CheckLogic3 : MonoBehaviour
             int num = 0;
             foreach (GameObject gameObject in array2)
             {
-                if (this.CardNoList.Contains(gameObject.GetComponent<ResetImageTartet>().objectID.ToString()))
+                if (System.Array.IndexOf(array, gameObject.GetComponent<ResetImageTartet>().objectID.ToString()) >= 0)
                 {
                     this.ModelArray[num] = gameObject;
                     num++;

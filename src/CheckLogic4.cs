@@ -43,14 +43,14 @@ public class CheckLogic4 : MonoBehaviour
         if (this.CardNoList != string.Empty)
         {
             string[] array = this.CardNoList.Split(new char[]{','});
-            // For example, "3,7" gives two slots. Any model whose objectID text occurs in that
-            // string fills them, in the order the tagged objects are found.
+            // For example, "3,7" gives two slots. Any model whose objectID is one of those entries
+            // fills them, in the order the tagged objects are found.
             this.ModelArray = new GameObject[array.Length];
             GameObject[] array2 = GameObject.FindGameObjectsWithTag("Model");
             int num = 0;
             foreach (GameObject gameObject in array2)
             {
-                if (this.CardNoList.Contains(gameObject.GetComponent<ResetImageTartet>().objectID.ToString()))
+                if (System.Array.IndexOf(array, gameObject.GetComponent<ResetImageTartet>().objectID.ToString()) >= 0)
                 {
                     this.ModelArray[num] = gameObject;
                     num++;

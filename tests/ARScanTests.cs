@@ -119,6 +119,9 @@ public class ARScanTests
 		foreach (string logic in new[] { "CheckLogic1", "CheckLogic2", "CheckLogic3", "CheckLogic4" })
 		{
 			Open(103, 104);
+			// A tagged card whose number is part of a listed one stays out of the pair.
+			XmlCards.cardsList.Add(new CardObj { cardid = 10 });
+			Host.Build("Card10 #Model ImageTargetBehaviour ResetImageTartet(objectID=10)");
 			GameObject both = Host.Build("Both " + logic + "(CardNoList=\"103,104\")\n  Mesh MeshRenderer");
 			Renderer combined = both.GetComponentInChildren<Renderer>();
 			Host.Step();
