@@ -166,6 +166,7 @@ public class CheckLogic1 : MonoBehaviour
             }
             else
             {
+                CancelInvoke("NewModelFound");
                 NewModelLost();
                 
                 PribetraDebug.Log("===============Lost===============");

@@ -159,6 +159,7 @@ public class CheckLogic2 : MonoBehaviour
             }
             else
             {
+                CancelInvoke("NewModelFound");
                 NewModelLost();
                 
                 PribetraDebug.Log("===============Lost===============");

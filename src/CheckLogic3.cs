@@ -159,6 +159,7 @@ public class CheckLogic3 : MonoBehaviour
             }
             else
             {
+                CancelInvoke("NewModelFound");
                 NewModelLost();
                 
                 PribetraDebug.Log("===============Lost===============");

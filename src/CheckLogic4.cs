@@ -158,6 +158,7 @@ public class CheckLogic4 : MonoBehaviour
             }
             else
             {
+                CancelInvoke("NewModelFound");
                 NewModelLost();
                 
                 PribetraDebug.Log("===============Lost===============");

@@ -141,6 +141,13 @@ public class ARScanTests
 			Host.Step();
 			Assert.False(combined.enabled);
 			Assert.True(Shown(103) && Shown(104));
+			// Passing the check for one frame only leaves the single models.
+			t104.localPosition = new Vector3(2, 0, 0);
+			Host.Step();
+			t104.localPosition = new Vector3(4, 0, 0);
+			Host.Run(0.5f);
+			Assert.False(combined.enabled);
+			Assert.True(Shown(103) && Shown(104));
 			t104.localPosition = new Vector3(2, 0, 0);
 			Host.Run(0.5f);
 			ARData.See(Target(104), S.NOT_FOUND);
