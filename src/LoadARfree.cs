@@ -74,6 +74,12 @@ public class LoadARfree : MonoBehaviour
         GameObject.Find("ARCamera").transform.localPosition = new Vector3(1000,0,0);
 		PribetraDebug.Log("hongkong");
 		yield return _modelWWW;
+		// A bundle that fails to load ends the load, so later loads are not blocked.
+		if(_modelWWW.error != null)
+		{
+			ShowModeling = false;
+			yield break;
+		}
         yield return _modelWWW.assetBundle.mainAsset;
 		
         GameObject _modelObject = Instantiate(_modelWWW.assetBundle.mainAsset) as GameObject;

@@ -68,6 +68,10 @@ public class FreeARTests
 		Assert.Null(Shown());
 		Assert.NotNull(GameObject.Find("Grid"));
 		Assert.False(LoadARfree.ShowModeling);
+		// Model_114 has no bundle: the load ends and the next one runs.
+		Host.Click(Rows()[1].gameObject);
+		Host.Step();
+		Assert.False(LoadARfree.ShowModeling);
 
 		XmlCards.DelFreeAR(1);
 		Assert.Equal("201", FreeAR());
