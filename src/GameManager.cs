@@ -180,21 +180,21 @@ public class GameManager : MonoBehaviour
                     m_refresh = false;
                     foreach (var item in GameGlobalDate.CardListA.Values)
                     {
-                        if (item.Name != _tr.Name)
+                        if (item != _tr)
                         {
                             TrableQueue.Enqueue(item);
                         }
                     }
                     foreach (var item in GameGlobalDate.CardListB.Values)
                     {
-                        if (item.Name != _tr.Name)
+                        if (item != _tr)
                         {
                             TrableQueue.Enqueue(item);
                         }
                     }
                     foreach (var item in GameGlobalDate.CardListC.Values)
                     {
-                        if (item.Name != _tr.Name)
+                        if (item != _tr)
                         {
                             TrableQueue.Enqueue(item);
                         }

@@ -131,6 +131,19 @@ public class ARFightTests
 	}
 
 	[Fact]
+	public void ACardLostBelowTheLimitBringsBackItsCompanionsModel()
+	{
+		// Over the limit with 103's B and C but not its A: losing the C shows the B again.
+		Open(() => { XmlCards.GetCard(103).fmCode = 6; XmlCards.GetCard(104).fmCode = 9; }, 101, 102, 103, 104);
+		foreach (int fm in new[] { 0, 1, 2, 3, 4, 5, 7, 8, 9 }) See(fm, S.TRACKED);
+		Assert.True(Host.RunUntil(() => GameGlobalDate.IsMoreCard() && GameManager.TrableQueue.Count == 0, 2));
+		Host.Step();
+		Assert.False(Model(7).activeSelf);
+		See(8, S.NOT_FOUND);
+		Assert.True(Host.RunUntil(() => Model(7).activeSelf, 3));
+	}
+
+	[Fact]
 	public void InitFMTrablesCopiesItsShippedBundlesAndItsMarkersShowAndAnimateTheTwoCharacters()
 	{
 		foreach (string missing in new[] { World.Temp("none"), null })
