@@ -343,6 +343,15 @@ public class GameManager : MonoBehaviour
     {
         GameGlobalDate.CardListA[Name].target.SetActive(true);
         StopAllCoroutines();
+        // StopAllCoroutines ends every character's loop, so the others still attacking start
+        // theirs again.
+        foreach (var item in GameGlobalDate.CardListC.Values)
+        {
+            if (item.Name != Name && GameGlobalDate.CardListA.ContainsKey(item.Name) && !GameGlobalDate.CardListB.ContainsKey(item.Name))
+            {
+                StartCoroutine(AttackLoop(item.Name));
+            }
+        }
     }
     public void StopAction_BianXing(string Name)
     {

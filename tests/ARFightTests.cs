@@ -144,6 +144,18 @@ public class ARFightTests
 	}
 
 	[Fact]
+	public void LosingOneCharactersAttackCardLeavesTheOthersAttacking()
+	{
+		Open(null, 101, 102);
+		foreach (int fm in new[] { 0, 2, 3, 5 }) See(fm, S.TRACKED);
+		Assert.True(Host.RunUntil(() => Model(0) != null && Model(3) != null && Fx(3, "Attack"), 2));
+		See(2, S.NOT_FOUND);
+		Host.Run(1.2f);
+		Assert.True(Host.RunUntil(() => !Fx(3, "Attack"), 2));
+		Assert.True(Host.RunUntil(() => Fx(3, "Attack"), 2));
+	}
+
+	[Fact]
 	public void InitFMTrablesCopiesItsShippedBundlesAndItsMarkersShowAndAnimateTheTwoCharacters()
 	{
 		foreach (string missing in new[] { World.Temp("none"), null })
