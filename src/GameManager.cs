@@ -114,14 +114,16 @@ public class GameManager : MonoBehaviour
                     switch (_tr.cardStyle)
                     {
                         case CardStyle.Card_A:
-                            // An A card arriving after its B or C hides that companion's
-                            // placeholder and plays the effect on the A model instead; B takes
+                            // An A card arriving after its B or C hides the companions'
+                            // placeholders and plays the effect on the A model instead; B takes
                             // priority when both are present.
                             if (GameGlobalDate.CardListB.ContainsKey(_tr.Name) || GameGlobalDate.CardListC.ContainsKey(_tr.Name))
                             {
                                 if (GameGlobalDate.CardListB.ContainsKey(_tr.Name))
                                 {
                                     GameGlobalDate.CardListB[_tr.Name].target.SetActive(false);
+                                    if (GameGlobalDate.CardListC.ContainsKey(_tr.Name))
+                                        GameGlobalDate.CardListC[_tr.Name].target.SetActive(false);
                                     PlayAction_BianXing(_tr.Name);
                                 }
                                 else if (GameGlobalDate.CardListC.ContainsKey(_tr.Name))
