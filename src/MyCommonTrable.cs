@@ -8,6 +8,7 @@ using System.Collections;
 public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
 {
     WWW _modelWWW;
+    bool m_loading;
     public RoleList UID = new RoleList();
 
     private TrackableBehaviour mTrackableBehaviour;
@@ -51,8 +52,8 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
         // Inactive cards load nothing and only show the activation panel.
         if (UID.active)
         {
-            // Cards already in the lists are not loaded or posted again.
-            if (!GameGlobalDate.IsContain(UID))
+            // Cards already in the lists, or still loading, are not loaded or posted again.
+            if (!GameGlobalDate.IsContain(UID) && !m_loading)
             {
                 // A card found within 30 seconds of loss keeps its model instead of unloading.
                 CancelInvoke("DestroyModel");
@@ -82,6 +83,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
     IEnumerator FoundLoadModel()
     {
         bool flag = true;
+        m_loading = true;
         // The model is built only once per marker; later finds reuse it.
         if (UID.target == null)
         {
@@ -140,6 +142,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
             }
             PribetraDebug.Log("完成加载！！！");
         }
+        m_loading = false;
         if (flag)
         {
             GameManager.TrableQueue.Enqueue(UID);

@@ -49,9 +49,11 @@ public class ARFightTests
 		Assert.Null(Model(3));
 		Assert.Equal("WasNoCard", Hints());
 
+		See(0, S.DETECTED);
 		See(0, S.TRACKED);
 		Assert.True(Host.RunUntil(() => Model(0) != null && Model(0).activeSelf, 2));
 		Assert.Equal("Model_101(Clone)", Model(0).name);
+		Assert.Single(Marker(0).GetComponentsInChildren<PlayIdle>(true));
 		Assert.True(Host.RunUntil(() => Fx(0, "Open"), 1) && Form(0, 0));
 		Assert.Equal("WasOneRole,MoreBtn", Hints());
 		See(1, S.TRACKED);
