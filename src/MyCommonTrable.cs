@@ -116,7 +116,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
                     // GameManager shows it.
                     UID.target = Instantiate(_go as GameObject) as GameObject;
                     UID.target.transform.parent = this.transform;
-                    transform.localScale = Vector3.one;
+                    UID.target.transform.localScale = Vector3.one;
                     UID.target.transform.localPosition = Vector3.zero;
                     UID.target.transform.localRotation = Quaternion.Euler(0f, -180f, 0f);
 
@@ -135,7 +135,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
                 _go.SetActive(false);
                 UID.target = Instantiate(_go as GameObject) as GameObject;
                 UID.target.transform.parent = this.transform;
-                transform.localScale = Vector3.one;
+                UID.target.transform.localScale = Vector3.one;
                 UID.target.transform.localPosition = Vector3.zero;
                 UID.target.transform.localRotation = Quaternion.Euler(0f, -180f, 0f);
                 
