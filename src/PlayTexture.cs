@@ -48,7 +48,7 @@ using System.IO;
 		//===读取图片组
 		DirectoryInfo dir1 = new DirectoryInfo(Application.persistentDataPath+"/PlayTexture/1");
 		// sourceID ends as the number of bundles started, and Update stops after that many groups.
-		arrayTextures=new System.Collections.ArrayList(dir1.GetFiles().Length);
+		arrayTextures=System.Collections.ArrayList.Repeat(null,dir1.GetFiles().Length);
 		foreach (FileInfo fileInfo1 in dir1.GetFiles())
 		{
 			StartCoroutine(LoadTexture(fileInfo1.FullName,sourceID));
@@ -63,7 +63,7 @@ using System.IO;
 
 		GameObject TextureTemp = Instantiate(www.assetBundle.mainAsset) as GameObject;
 		// The texture array is kept after the instance is destroyed below.
-		arrayTextures.Insert(pos,TextureTemp.GetComponent<TextureSource>().myTexture);
+		arrayTextures[pos]=TextureTemp.GetComponent<TextureSource>().myTexture;
 		// Passing false frees the bundle but keeps its loaded textures, which the frames still
 		// use.
 		www.assetBundle.Unload(false);
