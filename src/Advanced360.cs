@@ -11,6 +11,7 @@ public class Advanced360 : MonoBehaviour
     private System.IO.FileInfo picfile;
     private int playid = 0;
     private System.IO.FileStream fileStream;
+    private Texture2D tx;
 
     void Start()
     {
@@ -42,8 +43,10 @@ public class Advanced360 : MonoBehaviour
             byte[] myByte = new byte[picLength[playid]];
             fileStream.Read(myByte, 0, picLength[playid]);
 
-            // The 128x128 size is replaced by LoadImage with the encoded image's own size.
-            Texture2D tx = new Texture2D(128, 128, TextureFormat.ARGB32, false);
+            // The 128x128 size is replaced by LoadImage with the encoded image's own size. The
+            // frame shown before is freed.
+            Destroy(tx);
+            tx = new Texture2D(128, 128, TextureFormat.ARGB32, false);
             tx.LoadImage(myByte);
             renderer.material.mainTexture = tx;
         }

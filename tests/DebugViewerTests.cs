@@ -24,6 +24,9 @@ public class DebugViewerTests
 		int[] widths = labels.Select(l => { Press(l); return r.material.mainTexture.width; }).ToArray();
 		// past the last frame a press shows nothing and the next starts again at the first
 		Assert.Equal(new[] { 2, 3, 4, 4, 2, 3, 3, 2 }, widths);
+		Texture shown = r.material.mainTexture;
+		Press("next");
+		Assert.True(shown == null);
 	}
 
 	[Fact]
