@@ -62,6 +62,11 @@ public class Advanced360 : MonoBehaviour
     {
 
     }
+    void OnDestroy()
+    {
+        if (fileStream != null)
+            fileStream.Close();
+    }
     void OnGUI()
     {
         if (GUI.Button(new Rect(0, 0, 100, 50), "next"))
