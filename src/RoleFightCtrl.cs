@@ -35,17 +35,16 @@ public class RoleFightCtrl : MonoBehaviour
         }
         yield return new WaitForSeconds(discrepancyObject[0].Bx_Model[0].aniModel.animation["opening"].length);
 
-        // Runs randRound + 1 attacks; z % 2 alternates by list index starting at 0, not from
-        // attackOne.
+        // Runs randRound + 1 attacks, alternating by list index and starting from attackOne.
         for (int z = 0; z <= randRound; z++)
         {
-            discrepancyObject[z % 2].Bx_Model[0].aniObjects[3].GetComponent<Particles_ShortTimeCtrl>().chack = true;
+            discrepancyObject[(z + attackOne) % 2].Bx_Model[0].aniObjects[3].GetComponent<Particles_ShortTimeCtrl>().chack = true;
 
-            yield return new WaitForSeconds(discrepancyObject[z % 2].Bx_Model[0].aniModel.animation["ACT2"].length);
+            yield return new WaitForSeconds(discrepancyObject[(z + attackOne) % 2].Bx_Model[0].aniModel.animation["ACT2"].length);
         }
-        // The model that did not strike last dies. Example: randRound 3 gives four attacks, last
-        // by index 1, so index 0 dies.
-        Death = (randRound + 1) % 2;
+        // The model that did not strike last dies. Example: attackOne 0 and randRound 3 give four
+        // attacks, last by index 1, so index 0 dies.
+        Death = (randRound + 1 + attackOne) % 2;
         // The loser is hidden by scaling to zero; CloseFight and GameManager restore scale one.
         discrepancyObject[Death].transform.localScale = Vector3.zero;
         _Eff = (GameObject)Instantiate(Resources.Load("Eff/BZ"));
