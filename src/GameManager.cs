@@ -114,14 +114,16 @@ public class GameManager : MonoBehaviour
                     switch (_tr.cardStyle)
                     {
                         case CardStyle.Card_A:
-                            // An A card arriving after its B or C hides that companion's
-                            // placeholder and plays the effect on the A model instead; B takes
+                            // An A card arriving after its B or C hides the companions'
+                            // placeholders and plays the effect on the A model instead; B takes
                             // priority when both are present.
                             if (GameGlobalDate.CardListB.ContainsKey(_tr.Name) || GameGlobalDate.CardListC.ContainsKey(_tr.Name))
                             {
                                 if (GameGlobalDate.CardListB.ContainsKey(_tr.Name))
                                 {
                                     GameGlobalDate.CardListB[_tr.Name].target.SetActive(false);
+                                    if (GameGlobalDate.CardListC.ContainsKey(_tr.Name))
+                                        GameGlobalDate.CardListC[_tr.Name].target.SetActive(false);
                                     PlayAction_BianXing(_tr.Name);
                                 }
                                 else if (GameGlobalDate.CardListC.ContainsKey(_tr.Name))
@@ -180,21 +182,21 @@ public class GameManager : MonoBehaviour
                     m_refresh = false;
                     foreach (var item in GameGlobalDate.CardListA.Values)
                     {
-                        if (item.Name != _tr.Name)
+                        if (item != _tr)
                         {
                             TrableQueue.Enqueue(item);
                         }
                     }
                     foreach (var item in GameGlobalDate.CardListB.Values)
                     {
-                        if (item.Name != _tr.Name)
+                        if (item != _tr)
                         {
                             TrableQueue.Enqueue(item);
                         }
                     }
                     foreach (var item in GameGlobalDate.CardListC.Values)
                     {
-                        if (item.Name != _tr.Name)
+                        if (item != _tr)
                         {
                             TrableQueue.Enqueue(item);
                         }
@@ -343,6 +345,15 @@ public class GameManager : MonoBehaviour
     {
         GameGlobalDate.CardListA[Name].target.SetActive(true);
         StopAllCoroutines();
+        // StopAllCoroutines ends every character's loop, so the others still attacking start
+        // theirs again.
+        foreach (var item in GameGlobalDate.CardListC.Values)
+        {
+            if (item.Name != Name && GameGlobalDate.CardListA.ContainsKey(item.Name) && !GameGlobalDate.CardListB.ContainsKey(item.Name))
+            {
+                StartCoroutine(AttackLoop(item.Name));
+            }
+        }
     }
     public void StopAction_BianXing(string Name)
     {

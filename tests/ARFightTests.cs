@@ -49,9 +49,11 @@ public class ARFightTests
 		Assert.Null(Model(3));
 		Assert.Equal("WasNoCard", Hints());
 
+		See(0, S.DETECTED);
 		See(0, S.TRACKED);
 		Assert.True(Host.RunUntil(() => Model(0) != null && Model(0).activeSelf, 2));
 		Assert.Equal("Model_101(Clone)", Model(0).name);
+		Assert.Single(Marker(0).GetComponentsInChildren<PlayIdle>(true));
 		Assert.True(Host.RunUntil(() => Fx(0, "Open"), 1) && Form(0, 0));
 		Assert.Equal("WasOneRole,MoreBtn", Hints());
 		See(1, S.TRACKED);
@@ -128,6 +130,31 @@ public class ARFightTests
 		Assert.Equal("WasMoreCard", Hints());
 		See(8, S.NOT_FOUND);
 		Assert.True(Host.RunUntil(() => Model(0).activeSelf && Model(3).activeSelf && Model(6).activeSelf, 3));
+	}
+
+	[Fact]
+	public void ACardLostBelowTheLimitBringsBackItsCompanionsModel()
+	{
+		// Over the limit with 103's B and C but not its A: losing the C shows the B again.
+		Open(() => { XmlCards.GetCard(103).fmCode = 6; XmlCards.GetCard(104).fmCode = 9; }, 101, 102, 103, 104);
+		foreach (int fm in new[] { 0, 1, 2, 3, 4, 5, 7, 8, 9 }) See(fm, S.TRACKED);
+		Assert.True(Host.RunUntil(() => GameGlobalDate.IsMoreCard() && GameManager.TrableQueue.Count == 0, 2));
+		Host.Step();
+		Assert.False(Model(7).activeSelf);
+		See(8, S.NOT_FOUND);
+		Assert.True(Host.RunUntil(() => Model(7).activeSelf, 3));
+	}
+
+	[Fact]
+	public void LosingOneCharactersAttackCardLeavesTheOthersAttacking()
+	{
+		Open(null, 101, 102);
+		foreach (int fm in new[] { 0, 2, 3, 5 }) See(fm, S.TRACKED);
+		Assert.True(Host.RunUntil(() => Model(0) != null && Model(3) != null && Fx(3, "Attack"), 2));
+		See(2, S.NOT_FOUND);
+		Host.Run(1.2f);
+		Assert.True(Host.RunUntil(() => !Fx(3, "Attack"), 2));
+		Assert.True(Host.RunUntil(() => Fx(3, "Attack"), 2));
 	}
 
 	[Fact]
