@@ -108,8 +108,7 @@ public class GSocket
           
             if (bytesRead > 0) {  
 				if (bytesRead > copyBuff.Length - hasCopyLen) {
-					Console.WriteLine("Received data exceeds buffer size");
-					return;
+					throw new Exception("Received data exceeds buffer size");
 				}
 				Array.Copy(so.buffer,0,copyBuff,hasCopyLen,bytesRead);
 				hasCopyLen = hasCopyLen +bytesRead;
@@ -124,8 +123,12 @@ public class GSocket
 				int tmpLen = 0;
 				string tStr = "bytesRead:" + (bytesRead-4);
 				Game.addTis(tStr);
-                while (tmpLen < bytesRead) {
+                while (tmpLen < hasCopyLen) {
 					if (tmpLen + 4 > hasCopyLen) {
+						// The unparsed tail moves to copyBuff's start; its size is not known yet.
+						hasCopyLen = hasCopyLen - tmpLen;
+						Array.Copy(copyBuff, tmpLen, copyBuff, 0, hasCopyLen);
+						needCopyLen = 0;
 						client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
 						return;
 					}
@@ -137,17 +140,18 @@ public class GSocket
                     int length = (int)tByte[tmpLen + 3] | (int)tByte[tmpLen + 2] << 8 | (int)tByte[tmpLen+1] << 16| (int)tByte[tmpLen]<<24;
 					// Lengths that cannot fit in copyBuff after the prefix are rejected.
 					if (length < 0 || length > copyBuff.Length - 4) {
-						Console.WriteLine("Invalid message length: " + length);
-						return;
+						throw new Exception("Invalid message length: " + length);
 					}
 					needCopyLen=index=length;
 
 					 int tstart = tmpLen+4;
-					// Body not fully buffered yet: needCopyLen keeps its size and the next read is
-					// appended to copyBuff.
+					// Body not fully buffered yet: needCopyLen keeps its size, the frame moves to
+					// copyBuff's start and the next read is appended to it.
 					if(tstart+index>hasCopyLen){
 						string tStr1 = "returnRead:" + (bytesRead-4);
 						Game.addTis(tStr1);
+						hasCopyLen = hasCopyLen - tmpLen;
+						Array.Copy(copyBuff, tmpLen, copyBuff, 0, hasCopyLen);
 						client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
 						return;
 					}
@@ -173,9 +177,13 @@ public class GSocket
                 copyBuff.Initialize();
 				client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
 
-            }
+            } else {
+				// The server closed the connection: closed here too, the next send connects again.
+				close();
+			}
         } catch (Exception e) {
             Console.WriteLine(e.ToString());
+			close();
         }   
     }
 
@@ -233,6 +241,7 @@ public class GSocket
 	}
 
 	public void close(){
+		isConnected = false;
         socket.Close(1);
 	}
 

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
@@ -55,6 +57,40 @@ public class EventTests
 		Assert.True(Game.role.isLogout && !Game.role.isLogin);
 		Assert.False(XmlCards.GetCard(103).activeBool);
 		Assert.True(Host.RunUntil(() => AccountTests.Got<game.GUser.Msg_10_4_>(1004).Length > outs, 30f));
+	}
+
+	[Fact]
+	public void RepliesSplitAndJoinedAcrossReadsArriveOnceEachAndAClosedConnectionReconnects()
+	{
+		World.Begin(false);
+		// The app's socket reaches the stand-in game server through a relay that hands on its replies in chosen pieces.
+		TcpListener relay = new TcpListener(IPAddress.Loopback, 0);
+		relay.Start();
+		Game.newSocket("127.0.0.1", ((IPEndPoint)relay.LocalEndpoint).Port);
+		TcpClient app = relay.AcceptTcpClient(), server = new TcpClient("127.0.0.1", World.Server.GamePort);
+		_ = app.GetStream().CopyToAsync(server.GetStream());
+		Assert.True(Host.RunUntil(() => Game.socket.isConnected, 30f));
+		HandleMessage.sendGetVersionData();
+		HandleMessage.sendGetMainMenuData("android/Xml", 1);
+		HandleMessage.sendGetVersionData();
+		BinaryReader r = new BinaryReader(server.GetStream());
+		byte[] Frame() { byte[] h = r.ReadBytes(4); return h.Concat(r.ReadBytes(h[0] << 24 | h[1] << 16 | h[2] << 8 | h[3])).ToArray(); }
+		byte[] a = Frame(), b = Frame(), c = Frame();
+		// One read holds a reply and most of the listing; the next the listing's end and a whole reply.
+		app.GetStream().Write(a.Concat(b.Take(b.Length - 2)).ToArray());
+		Assert.True(Host.RunUntil(() => Game.listMsg.Count > 0, 30f));
+		app.GetStream().Write(b.Skip(b.Length - 2).Concat(c).ToArray());
+		Host.RunUntil(() => Game.listMsg.Count > 2, 5f);
+		Assert.Equal(new[] { 1000, 2001, 1000 }, Game.listMsg.Select(m => m.evt));
+		// The server ends the connection: the app marks it lost, and its next request connects again.
+		GSocket first = Game.socket;
+		app.Close();
+		Assert.True(Host.RunUntil(() => !first.isConnected, 30f));
+		HandleMessage.sendGetVersionData();
+		Assert.NotSame(first, Game.socket);
+		Assert.True(Host.RunUntil(() => relay.Pending(), 30f));
+		relay.Stop();
+		server.Close();
 	}
 
 	[Fact]
