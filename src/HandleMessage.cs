@@ -68,14 +68,15 @@ public class HandleMessage:MonoBehaviour
 	
 	void Update(){
        // Only one message is handled per frame, so a burst of replies is spread over several
-       // frames in arrival order.
+       // frames in arrival order. It leaves the queue first, so one whose handler throws is not
+       // handled again each frame ahead of the rest.
        if (Game.listMsg.Count > 0)
 		{
 			lock (this)
 			{
 				CMsg msg = Game.listMsg[0];
-				doMsg(msg);
 				Game.listMsg.Remove(msg);
+				doMsg(msg);
 			}
 		}
     }

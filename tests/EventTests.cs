@@ -131,6 +131,8 @@ public class EventTests
 		string data = World.Begin();
 		Host.Build("Main HandleMessage");
 		// Logo's and Menu's replies arrive with neither screen open: they are skipped, and later replies are still handled.
+		// So are those after a reply whose handler throws (the referrer's, with the account panel closed).
+		HandleMessage.SendReferrer(100000002, 1);
 		HandleMessage.sendGetMainMenuData("android/Xml", 1);
 		HandleMessage.sendGetMainMenuData("android/MainMenu", 2);
 		HandleMessage.sendGetVersionData();
