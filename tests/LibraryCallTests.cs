@@ -56,6 +56,10 @@ public class LibraryCallTests
 		Assert.Equal("b", o.getList("list")[1].get("n"));
 		Assert.Null(o.getList("code"));
 		Assert.Empty(new JSONObj("{\"uid\":\"1\",\"cards\":[]}").getList("cards"));
+		Assert.Null(o.get("none"));
+		Assert.Null(o.getList("none"));
+		JSONObj c = new JSONObj("{\"url\":\"http://h/a\",\"at\":\"12:30\"}");
+		Assert.Equal(new[] { "http://h/a", "12:30" }, new[] { c.get("url"), c.get("at") });
 		JSONObj w = new JSONObj();
 		Assert.Null(w.toString());
 		w.put("a", "1");

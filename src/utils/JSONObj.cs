@@ -12,7 +12,7 @@ namespace utils
         public JSONObj() { }
         public JSONObj(String json)
         {
-            map = JsonUtils.getJsonMap(json);
+            map = JsonUtils.getJsonMap(json) ?? map;
         }
 
         public void put(String key, String value)
@@ -22,7 +22,7 @@ namespace utils
 
         public String get(String key)
         {
-            return map[key];
+            return map.ContainsKey(key) ? map[key] : null;
         }
 
         public String toString()

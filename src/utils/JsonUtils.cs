@@ -25,7 +25,7 @@ namespace utils
             Int32 index = s.IndexOf(end) + 1;
             while (index > 0)
             {
-                String es = s.Substring(s.IndexOf(beg), index);
+                String es = s.Substring(s.IndexOf(beg), index - s.IndexOf(beg));
                 if (index + 1 <= s.Length)
                 {
                     s = s.Substring(index + 1);
@@ -89,7 +89,7 @@ namespace utils
                 }
                 else
                 {
-                    String[] oe = ds.Split(':');
+                    String[] oe = ds.Split(new char[] { ':' }, 2);
                     key = oe[0];
                     value = oe[1];
                 }
@@ -127,9 +127,9 @@ namespace utils
         public static String get(String json, String key)
         {
             Int32 keyIndex = json.IndexOf(key);
-            if (keyIndex != 0)
+            if (keyIndex >= 0)
             {
-                Int32 valueStart = keyIndex + key.Length;
+                Int32 valueStart = keyIndex + key.Length + ek.Length;
                 String valueAndComma = json.Substring(valueStart);
                 Int32 commaIndex = valueAndComma.IndexOf(bk);
                 if (commaIndex <= 0)
