@@ -53,7 +53,8 @@ public class GHttpDown
     }
     void webClient_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
     {
-        if(max_size == 0 || down_size != max_size)
+        // A total of -1 means the server sent no length: only an error marks such a download broken.
+        if(e.Error != null || max_size == 0 || (max_size > 0 && down_size != max_size))
         {
             errorCount++;
             if (errorCount >= 10)
