@@ -45,6 +45,7 @@ public class Game : MonoBehaviour
     {
         Game.host = host;
         Game.port = port;
+        if (gSocket != null) gSocket.close();
         gSocket = new GSocket(host, port);
     }
 

@@ -129,6 +129,7 @@ namespace XcDownLoadFile
                     ErrorStyle = "disconnect";
                 }
                 //服务器出现问题,请重试
+                if (myStream != null) myStream.Close();
                 FStream.Close();
                 IsDone = false;
             }
