@@ -168,7 +168,8 @@ public class GSocket
                     // Step past prefix and body to the next frame.
                     tmpLen = tmpLen + index +4;
                     CMsg msg = Serializer.deserialize<CMsg>(body);
-                    Game.listMsg.Add(msg);
+                    // Queued under the lock HandleMessage takes, as the queue is read on another thread.
+                    lock (Game.listMsg) Game.listMsg.Add(msg);
 					connSec = System.DateTime.Now.Ticks;
                 }
 				// All frames were consumed, so the buffer starts again at offset 0.

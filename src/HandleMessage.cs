@@ -72,7 +72,7 @@ public class HandleMessage:MonoBehaviour
        // handled again each frame ahead of the rest.
        if (Game.listMsg.Count > 0)
 		{
-			lock (this)
+			lock (Game.listMsg)
 			{
 				CMsg msg = Game.listMsg[0];
 				Game.listMsg.Remove(msg);
