@@ -65,7 +65,7 @@ public class ARMainUI : MonoBehaviour {
 
 		if (tempaudio.error != null)
 		{
-			PribetraDebug.Log("出错了");	
+			Debug.Log("出错了");	
 		}
 		else
 		{
@@ -105,7 +105,7 @@ public class ARMainUI : MonoBehaviour {
 		// Turning the button off and on lets it show the new sprite names.
 		Btn_PauseMusic.SetActive(false);
 		Btn_PauseMusic.SetActive(true);
-		PribetraDebug.Log("GlobalManager.PauseMusic="+GlobalManager.PauseMusic);
+		Debug.Log("GlobalManager.PauseMusic="+GlobalManager.PauseMusic);
 	}
 	
 	private void LoadImageTarget()

@@ -48,7 +48,7 @@ public class AnimotorOpt : MonoBehaviour {
 
 			
 		}
-		PribetraDebug.Log(length+"=========="+actionname.Length);
+		Debug.Log(length+"=========="+actionname.Length);
 		animator.Play(actionname[length-1]);
 
 	}

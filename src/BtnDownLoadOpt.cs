@@ -58,7 +58,7 @@ public class BtnDownLoadOpt : MonoBehaviour
 
 		void UpdateUIGrid()
 		{
-				PribetraDebug.Log("sssdd");
+				Debug.Log("sssdd");
 				gameObject.transform.parent.parent.GetComponent<UIGrid>().repositionNow = true;
 		}
 
@@ -106,7 +106,7 @@ public class BtnDownLoadOpt : MonoBehaviour
 				GetComponentInChildren<UILabel>().color = new Color(255 / 255f, 166 / 255f, 0 / 255f); 
 				GetComponent<UIButtonMessage>().functionName = "DownLoad";
 				transform.parent.GetComponent<UIButtonMessage>().functionName = string.Empty;
-				PribetraDebug.Log("DownLoadFail");
+				Debug.Log("DownLoadFail");
 				GameObject[] tempDownLoadObj = GameObject.FindGameObjectsWithTag("JinDuTiao");
 				if (tempDownLoadObj.Length >= 1) {
 						tempDownLoadObj [0].GetComponent<DLprocessButton>().DownLoad();

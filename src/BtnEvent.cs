@@ -11,7 +11,7 @@ public class BtnEvent : MonoBehaviour
 
     private void HideThis()
     {
-        RongDebug.Log("sdd");
+        Debug.Log("sdd");
         opt_object.SetActive(false);
     }
     private void ShowThis()
@@ -161,7 +161,7 @@ public class BtnEvent : MonoBehaviour
     //关闭当前窗体
     public void CloseMe()
     {
-        RongDebug.Log("触发");
+        Debug.Log("触发");
         Destroy(this.opt_object);
     }
 
@@ -179,12 +179,12 @@ public class BtnEvent : MonoBehaviour
             if (number >= i)
             {
                 GameObject.Find("Star" + i).GetComponent<UISprite>().spriteName = "star";
-                RongDebug.Log("++++++" + i);
+                Debug.Log("++++++" + i);
             }
             else
             {
                 GameObject.Find("Star" + i).GetComponent<UISprite>().spriteName = "nostar";
-                RongDebug.Log("=====" + i);
+                Debug.Log("=====" + i);
             }
         }
     }

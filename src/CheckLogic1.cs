@@ -162,14 +162,14 @@ public class CheckLogic1 : MonoBehaviour
                 // Called through Invoke by its string name, so renaming NewModelFound silently
                 // stops the swap. Its 0.3 s delay also postpones hiding the single models.
                 Invoke("NewModelFound", 0.3f);
-                PribetraDebug.Log("===============found===============");
+                Debug.Log("===============found===============");
             }
             else
             {
                 CancelInvoke("NewModelFound");
                 NewModelLost();
                 
-                PribetraDebug.Log("===============Lost===============");
+                Debug.Log("===============Lost===============");
             }
         }
     }
@@ -230,13 +230,13 @@ public class CheckLogic1 : MonoBehaviour
         if (timeDebug > 5.0f)
         {
             timeDebug = 0.0f;
-            PribetraDebug.Log("x,y,z:("+_discrepancyX+":"+_discrepancyY+":"+_discrepancyZ+")");
-            PribetraDebug.Log(mStatus+"::Rotation==="+_discrepancyRotation);
-            PribetraDebug.Log(flag+"=======================");
-            PribetraDebug.Log(_discrepancyRotation > minRotationParameter && _discrepancyRotation < maxRotationParameter);
-            PribetraDebug.Log(_discrepancyY >= minLocationParameterY && _discrepancyY < maxLocationParameterY);
-            PribetraDebug.Log(_discrepancyZ >= minLocationParameterZ && _discrepancyZ < maxLocationParameterZ);
-            PribetraDebug.Log(_discrepancyX >= minLocationParameterX && _discrepancyX < maxLocationParameterX);
+            Debug.Log("x,y,z:("+_discrepancyX+":"+_discrepancyY+":"+_discrepancyZ+")");
+            Debug.Log(mStatus+"::Rotation==="+_discrepancyRotation);
+            Debug.Log(flag+"=======================");
+            Debug.Log(_discrepancyRotation > minRotationParameter && _discrepancyRotation < maxRotationParameter);
+            Debug.Log(_discrepancyY >= minLocationParameterY && _discrepancyY < maxLocationParameterY);
+            Debug.Log(_discrepancyZ >= minLocationParameterZ && _discrepancyZ < maxLocationParameterZ);
+            Debug.Log(_discrepancyX >= minLocationParameterX && _discrepancyX < maxLocationParameterX);
         }
 
     }

@@ -155,14 +155,14 @@ public class CheckLogic3 : MonoBehaviour
                 // Delayed by 0.3 s, while Lost is applied at once. Found therefore takes effect
                 // later than Lost.
                 Invoke("NewModelFound", 0.3f);
-                PribetraDebug.Log("===============found===============");
+                Debug.Log("===============found===============");
             }
             else
             {
                 CancelInvoke("NewModelFound");
                 NewModelLost();
                 
-                PribetraDebug.Log("===============Lost===============");
+                Debug.Log("===============Lost===============");
             }
         }
     }
@@ -227,13 +227,13 @@ public class CheckLogic3 : MonoBehaviour
         if (timeDebug > 5.0f)
         {
             timeDebug = 0.0f;
-            PribetraDebug.Log("x,y,z:("+_discrepancyX+":"+_discrepancyY+":"+_discrepancyZ+")");
-            PribetraDebug.Log(mStatus+"::Rotation==="+_discrepancyRotation);
-            PribetraDebug.Log(flag+"=======================");
-            PribetraDebug.Log(_discrepancyRotation > minRotationParameter && _discrepancyRotation < maxRotationParameter);
-            PribetraDebug.Log(_discrepancyY >= minLocationParameterY && _discrepancyY < maxLocationParameterY);
-            PribetraDebug.Log(_discrepancyZ >= minLocationParameterZ && _discrepancyZ < maxLocationParameterZ);
-            PribetraDebug.Log(_discrepancyX >= minLocationParameterX && _discrepancyX < maxLocationParameterX);
+            Debug.Log("x,y,z:("+_discrepancyX+":"+_discrepancyY+":"+_discrepancyZ+")");
+            Debug.Log(mStatus+"::Rotation==="+_discrepancyRotation);
+            Debug.Log(flag+"=======================");
+            Debug.Log(_discrepancyRotation > minRotationParameter && _discrepancyRotation < maxRotationParameter);
+            Debug.Log(_discrepancyY >= minLocationParameterY && _discrepancyY < maxLocationParameterY);
+            Debug.Log(_discrepancyZ >= minLocationParameterZ && _discrepancyZ < maxLocationParameterZ);
+            Debug.Log(_discrepancyX >= minLocationParameterX && _discrepancyX < maxLocationParameterX);
         }
 
     }

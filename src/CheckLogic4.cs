@@ -154,14 +154,14 @@ public class CheckLogic4 : MonoBehaviour
                 // Invoke looks up the method name as text. Keep NewModelFound's name in step with
                 // this call.
                 Invoke("NewModelFound", 0.3f);
-                PribetraDebug.Log("===============found===============");
+                Debug.Log("===============found===============");
             }
             else
             {
                 CancelInvoke("NewModelFound");
                 NewModelLost();
                 
-                PribetraDebug.Log("===============Lost===============");
+                Debug.Log("===============Lost===============");
             }
         }
     }
@@ -223,13 +223,13 @@ public class CheckLogic4 : MonoBehaviour
         if (timeDebug > 5.0f)
         {
             timeDebug = 0.0f;
-            PribetraDebug.Log("x,y,z:("+_discrepancyX+":"+_discrepancyY+":"+_discrepancyZ+")");
-            PribetraDebug.Log(mStatus+"::Rotation==="+_discrepancyRotation);
-            PribetraDebug.Log(flag+"=======================");
-            PribetraDebug.Log(_discrepancyRotation > minRotationParameter && _discrepancyRotation < maxRotationParameter);
-            PribetraDebug.Log(_discrepancyY >= minLocationParameterY && _discrepancyY < maxLocationParameterY);
-            PribetraDebug.Log(_discrepancyZ >= minLocationParameterZ && _discrepancyZ < maxLocationParameterZ);
-            PribetraDebug.Log(_discrepancyX >= minLocationParameterX && _discrepancyX < maxLocationParameterX);
+            Debug.Log("x,y,z:("+_discrepancyX+":"+_discrepancyY+":"+_discrepancyZ+")");
+            Debug.Log(mStatus+"::Rotation==="+_discrepancyRotation);
+            Debug.Log(flag+"=======================");
+            Debug.Log(_discrepancyRotation > minRotationParameter && _discrepancyRotation < maxRotationParameter);
+            Debug.Log(_discrepancyY >= minLocationParameterY && _discrepancyY < maxLocationParameterY);
+            Debug.Log(_discrepancyZ >= minLocationParameterZ && _discrepancyZ < maxLocationParameterZ);
+            Debug.Log(_discrepancyX >= minLocationParameterX && _discrepancyX < maxLocationParameterX);
         }
 
     }

@@ -10,7 +10,7 @@ public class CopyStreamDate
 		string dir = GlobalManager.datapath + "CsInfo/" + GlobalManager.curItemID + "/" + (GlobalManager.Platform_ID == 2 ? "ios" : "android") + "/";
 		if(!File.Exists(from))
 		{
-			PribetraDebug.Log("文件不存在" + from);
+			Debug.Log("文件不存在" + from);
 			return;
 		}
 		Directory.CreateDirectory(dir);

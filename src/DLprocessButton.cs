@@ -39,14 +39,14 @@ public class DLprocessButton : MonoBehaviour
 
 		void DownLoadSuccess()
 		{
-				PribetraDebug.Log("下载成功");
+				Debug.Log("下载成功");
 				Destroy(downLoadObj);
 				downLoadObj = null;
 		}
 
 		void DownLoadFail()
 		{
-				PribetraDebug.Log("下载失败");
+				Debug.Log("下载失败");
 		}
 	
 		// Update is called once per frame

@@ -227,7 +227,7 @@ public class DownLoadObject : MonoBehaviour
         PlayerPrefs.SetString("item" + arID, "1");
         if (returnObj != null)
             returnObj.SendMessage("DownLoadSuccess");
-        PribetraDebug.Log("下载成功了");
+        Debug.Log("下载成功了");
         Destroy(this.gameObject);
     }
 
@@ -238,7 +238,7 @@ public class DownLoadObject : MonoBehaviour
 
         Texture2D largePic = new Texture2D(10, 10, TextureFormat.ARGB32, false);
         WWW _www = new WWW("file:///" + GlobalManager.datapath + arID + "/image/" + card_Img_Array[_largeID]);
-        PribetraDebug.Log("file:///" + GlobalManager.datapath + arID + "/image/" + card_Img_Array[_largeID]);
+        Debug.Log("file:///" + GlobalManager.datapath + arID + "/image/" + card_Img_Array[_largeID]);
         yield return _www;
         largePic = _www.texture;
 
@@ -275,7 +275,7 @@ public class DownLoadObject : MonoBehaviour
         DownLoadPause = true;
         if (returnObj != null)
             returnObj.SendMessage("DownLoadFail");
-        PribetraDebug.Log("失败了");
+        Debug.Log("失败了");
         Destroy(this.gameObject);
     }
 

@@ -36,12 +36,12 @@ public class GHttpDown
         }
         catch
         {            
-            PribetraDebug.Log("2222");
+            UnityEngine.Debug.Log("2222");
             Thread.Sleep(100);
             errorCount++;
             if (errorCount >= 10)
             {
-                PribetraDebug.Log("1111");
+                UnityEngine.Debug.Log("1111");
                 YiChang = true;
                 webClient.Dispose();
             }
@@ -59,8 +59,8 @@ public class GHttpDown
             errorCount++;
             if (errorCount >= 10)
             {
-                PribetraDebug.Log("url" + url);
-                PribetraDebug.Log("savePath" + savePath);
+                UnityEngine.Debug.Log("url" + url);
+                UnityEngine.Debug.Log("savePath" + savePath);
                 YiChang = true;
                 webClient.Dispose();
             }

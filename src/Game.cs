@@ -117,7 +117,7 @@ public class Game : MonoBehaviour
             return;
         }
         beforReconnTime = now;
-        PribetraDebug.Log("reconnection...");
+        Debug.Log("reconnection...");
         gSocket.close();
         gSocket = new GSocket(host, port, true);
     }

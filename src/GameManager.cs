@@ -63,7 +63,7 @@ public class GameManager : MonoBehaviour
             {
                 if (GameGlobalDate.IsMoreCard())
                 {
-                    PribetraDebug.LogError("卡牌过多！！！");
+                    Debug.LogError("卡牌过多！！！");
                     GameGlobalDate.SetCardModel(false);
                     m_refresh = true;
                 }
@@ -72,7 +72,7 @@ public class GameManager : MonoBehaviour
             // in the lists replays as "F" and shows its model again.
             if (_tr.TrableStyle == "D" && !GameGlobalDate.IsMoreCard() && m_refresh)
             {
-                PribetraDebug.Log("——Refresh——");
+                Debug.Log("——Refresh——");
                 m_refresh = false;
                 foreach (var item in GameGlobalDate.CardListA.Values)
                 {
@@ -101,13 +101,13 @@ public class GameManager : MonoBehaviour
             {
                 if (GameGlobalDate.IsMoreCard())
                 {
-                    PribetraDebug.LogError("卡牌过多！！！");
+                    Debug.LogError("卡牌过多！！！");
                     GameGlobalDate.SetCardModel(false);
                     m_refresh = true;
                 }
                 else
                 {
-                    PribetraDebug.Log(_tr.TrableStyle + " " + _tr.Name);
+                    Debug.Log(_tr.TrableStyle + " " + _tr.Name);
                     // A, B and C are three marker cards for the same Name: A shows the character,
                     // B triggers the transform effect, C the attack loop. Each branch depends on
                     // which companions are already in the lists.
@@ -178,7 +178,7 @@ public class GameManager : MonoBehaviour
             {
                 if (m_refresh)
                 {
-                    PribetraDebug.Log("——Refresh——");
+                    Debug.Log("——Refresh——");
                     m_refresh = false;
                     foreach (var item in GameGlobalDate.CardListA.Values)
                     {
@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
                         }
                     }
                 }
-                PribetraDebug.Log(_tr.TrableStyle);
+                Debug.Log(_tr.TrableStyle);
                 switch (_tr.cardStyle)
                 {
                     case CardStyle.Card_A:

@@ -32,7 +32,7 @@ public class HandleMessage:MonoBehaviour
 		// returns before dispatching.
 		msg.msgbody = Serializer.serialize(body);
 	    Game.socket.Send(msg);
-	    PribetraDebug.Log("send " + event1+"_"+event2);
+	    Debug.Log("send " + event1+"_"+event2);
 	}
 	public void doMsg(CMsg msg)
 	{
@@ -53,7 +53,7 @@ public class HandleMessage:MonoBehaviour
 			return;
 		}
 
-		PribetraDebug.Log("reve evt1:" + evt1 + ",evt2:" + msg.evt % 100);
+		Debug.Log("reve evt1:" + evt1 + ",evt2:" + msg.evt % 100);
 		switch (evt1)
 		{
 			case 10:
@@ -425,7 +425,7 @@ public class HandleMessage:MonoBehaviour
 				UIAppInfo.LoadData(msgd);
 				break;
 			default:
-				PribetraDebug.Log("请求GlobalManager.OptID错误");
+				Debug.Log("请求GlobalManager.OptID错误");
 				break;
 		}
 	}

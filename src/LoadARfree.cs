@@ -22,19 +22,19 @@ public class LoadARfree : MonoBehaviour
 	//追踪到了图片
 	public void FoundLoadModel(int _arID, string _ModelName)
 	{
-		PribetraDebug.Log(string.Empty+gameObject.name);
+		Debug.Log(string.Empty+gameObject.name);
 		// Both branches call GlobalManager.DestroyObject before loading; only on first play is
 		// CallSuesses also broadcast, and REQUIRE_LISTENER expects a listener to be registered.
 		if(GlobalManager.FirstPlay)
 		{
-			PribetraDebug.Log("FoundLoadModel"+GlobalManager.FirstPlay);
+			Debug.Log("FoundLoadModel"+GlobalManager.FirstPlay);
 			GlobalManager.DestroyObject();
 			StartCoroutine(IEFoundLoadModel(_arID,_ModelName));
 			Messenger.Broadcast("CallSuesses", MessengerMode.REQUIRE_LISTENER);
 		}
 		else
 		{
-			PribetraDebug.Log("FoundLoadModel");
+			Debug.Log("FoundLoadModel");
 			GlobalManager.DestroyObject();
 			StartCoroutine(IEFoundLoadModel(_arID,_ModelName));
 		}
@@ -68,11 +68,11 @@ public class LoadARfree : MonoBehaviour
 		}
 		string path = "file:///"+GlobalManager.datapath+"CsInfo/" + _arID+"/"+filename;
         WWW _modelWWW = new WWW(path);
-		PribetraDebug.Log(path);
+		Debug.Log(path);
         // The camera is moved far off while the model loads; ShowCamera puts it back 0.1 s after
         // the model is placed.
         GameObject.Find("ARCamera").transform.localPosition = new Vector3(1000,0,0);
-		PribetraDebug.Log("hongkong");
+		Debug.Log("hongkong");
 		yield return _modelWWW;
 		// A bundle that fails to load ends the load, so later loads are not blocked.
 		if(_modelWWW.error != null)
@@ -116,7 +116,7 @@ public class LoadARfree : MonoBehaviour
 		}
 		else
 		{
-			PribetraDebug.Log("请使用正版卡牌");
+			Debug.Log("请使用正版卡牌");
 			Destroy (_modelObject);
 			_modelWWW.assetBundle.Unload(true);
 		}

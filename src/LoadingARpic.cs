@@ -146,14 +146,14 @@ public class LoadingARpic : MonoBehaviour {
 	IEnumerator LoadTempFreeAR(WWW wwwdownload)
     {
     	string path = "file:///"+GlobalManager.datapath+"CsInfo/" +arIDarray[downLoadID] +"/" +imgarray[downLoadID];
-		PribetraDebug.Log(path);
+		Debug.Log(path);
         wwwdownload = new WWW(path);
         yield return wwwdownload;
         if (wwwdownload.error != null)
         {
             // A failed image keeps the slot's default texture, and loading goes on with the next
             // card.
-            PribetraDebug.Log("文件出错");
+            Debug.Log("文件出错");
         }
         else
         {

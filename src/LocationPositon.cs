@@ -58,10 +58,10 @@ public class LocationPositon : MonoBehaviour {
 			_discrepancyY >= minLocationParameterY && _discrepancyY < maxLocationParameterY  &&
 			_discrepancyZ >= minLocationParameterZ && _discrepancyZ < maxLocationParameterZ &&
 			_discrepancyX >= minLocationParameterX && _discrepancyX < maxLocationParameterX){
-			PribetraDebug.Log("位置符合！");
+			Debug.Log("位置符合！");
 			return true;
 		}
-		PribetraDebug.Log("位置不符合！");
+		Debug.Log("位置不符合！");
 		return false;
 	}
 }

@@ -19,7 +19,7 @@ public class LoginStatus : MonoBehaviour
 										btn.hoverSprite = "btn_Logo_1";
 										btn.pressedSprite = "btn_Logo_1";
 										bg.spriteName = "btn_Logo_0";
-										PribetraDebug.Log ("已登錄");
+										Debug.Log ("已登錄");
 										loginstate = true;
 										logoutstate = false;
 								}
@@ -31,7 +31,7 @@ public class LoginStatus : MonoBehaviour
 										btn.hoverSprite = "btn_Logo_0";
 										btn.pressedSprite = "btn_Logo_0";
 										bg.spriteName = "btn_Logo_1";
-										PribetraDebug.Log ("未登录");
+										Debug.Log ("未登录");
 										logoutstate = true;
 										loginstate = false;
 								}
@@ -48,7 +48,7 @@ public class LoginStatus : MonoBehaviour
 								connectstate = true;
 								loginstate = false;
 								logoutstate = false;
-								PribetraDebug.Log ("网络已断开");
+								Debug.Log ("网络已断开");
 						}
 				}
 		}

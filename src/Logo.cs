@@ -55,7 +55,7 @@ public class Logo : MonoBehaviour {
 				{
 					GHttpDown ghttp = new GHttpDown(GlobalManager.Urldatapath+"Xml/"+tempfile.name,GlobalManager.datapath+"Xml/"+tempfile.name);
 					ghttpDownLoad.Add(ghttp);
-					PribetraDebug.Log(tempfile.name);
+					Debug.Log(tempfile.name);
 					fileNo ++;
 				}
 			}
@@ -78,7 +78,7 @@ public class Logo : MonoBehaviour {
 		tempfileList.AddRange(msg.fileList);	
 		foreach(game.MFileObj tempfile in tempfileList)
 		{
-			PribetraDebug.Log("name:"+tempfile.name+"size:"+tempfile.size);
+			Debug.Log("name:"+tempfile.name+"size:"+tempfile.size);
 			if(tempfile.name.Contains(".") && IsInXmlFolder(tempfile.name))
 			{
 				if(tempfile.size!=FileUtils.GetDirSize(GlobalManager.datapath+"Xml/"+tempfile.name))
@@ -149,7 +149,7 @@ public class Logo : MonoBehaviour {
 			// here.
 			if(IsDone)
 			{
-				PribetraDebug.Log("_____________downFinish");
+				Debug.Log("_____________downFinish");
 				DLoadSuccess();
 			}
 		}

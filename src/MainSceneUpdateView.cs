@@ -64,7 +64,7 @@ public class MainSceneUpdateView : MonoBehaviour
         User charaInfo = conn.ShowActiveInfo(a);
         activeImg.GetComponentInChildren<UITexture>().mainTexture = (Texture2D)Resources.Load("datu/" + charaInfo.name, typeof(Texture2D));
         sprite.GetComponentInChildren<UISprite>().spriteName = charaInfo.name;
-        RongDebug.Log("fdfdsfsdfsdfsdf" + charaInfo.id);
+        Debug.Log("fdfdsfsdfsdfsdf" + charaInfo.id);
         if (jnum <= 2)
         {
             StartCoroutine(ShowActiveNumber(jnum));
@@ -75,7 +75,7 @@ public class MainSceneUpdateView : MonoBehaviour
     {
         // Waiting zero seconds still defers the display to a later frame.
         yield return new WaitForSeconds(0f);
-        RongDebug.Log("show----" + num);
+        Debug.Log("show----" + num);
         ShowNumMessage.SetActiveRecursively(true);
         ShowNumMessage.GetComponentInChildren<UITexture>().mainTexture = (Texture2D)Resources.Load("ShowNum/" + num, typeof(Texture2D));
     }

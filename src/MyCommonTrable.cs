@@ -76,7 +76,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
             GameManager.TrableQueue.Enqueue(UID);
             // Removed after enqueuing so GameManager sees the lists without this card.
             GameGlobalDate.RomoveCardList(UID);
-            PribetraDebug.Log("Trackable " + mTrackableBehaviour.TrackableName + " lost");
+            Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " lost");
         }
     }
 
@@ -105,7 +105,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
                 // and no found event is posted.
                 if (_go.name != UID.Name)
                 {
-                    PribetraDebug.Log("请使用正版卡牌");
+                    Debug.Log("请使用正版卡牌");
                     _modelWWW.assetBundle.Unload(true);
                     flag = false;
                 }
@@ -140,14 +140,14 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
                 UID.target.transform.localRotation = Quaternion.Euler(0f, -180f, 0f);
                 
             }
-            PribetraDebug.Log("完成加载！！！");
+            Debug.Log("完成加载！！！");
         }
         m_loading = false;
         if (flag)
         {
             GameManager.TrableQueue.Enqueue(UID);
             GameGlobalDate.AddCardList(UID);
-            PribetraDebug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
+            Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
         }
     }
 

@@ -80,7 +80,7 @@ public class RealARUICtrl : MonoBehaviour
         yield return tempaudio;
         if (tempaudio.error != null)
         {
-            PribetraDebug.Log("出错了");
+            Debug.Log("出错了");
         }
         else
         {

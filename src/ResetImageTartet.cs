@@ -58,7 +58,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 			iRender.enabled = false;
 		}
 		_modelWWW.assetBundle.Unload(false);
-		PribetraDebug.Log("完成1111");
+		Debug.Log("完成1111");
 	}
 	
 	
@@ -70,14 +70,14 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 			filename="ios/"+_filename+".u3dios";
 		}
         string path = "file:///" + GlobalManager.datapath + "CsInfo/" + GlobalManager.curItemID + "/" + filename;
-		PribetraDebug.Log(path);
+		Debug.Log(path);
 		_modelWWW=new WWW(path);
 		yield return _modelWWW;
 		yield return _modelWWW.assetBundle.mainAsset;
 		_modelObject = Instantiate(_modelWWW.assetBundle.mainAsset) as GameObject;
 		_modelObject.GetComponent<PlayIdle>().Start();
 		if(_modelObject.name.Contains(ResourceName)==false){
-			PribetraDebug.Log("请使用正版卡牌");
+			Debug.Log("请使用正版卡牌");
 			Destroy(_modelObject);
 			_modelWWW.assetBundle.Unload(true);
 			yield break;
@@ -89,7 +89,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 			_modelObject.GetComponentInChildren<PlayIdle>().PlayOpening();
 
 			_modelWWW.assetBundle.Unload(false);
-			PribetraDebug.Log("完成1111");
+			Debug.Log("完成1111");
 			CancelInvoke("DestroyModel");
 		}
 		
@@ -103,12 +103,12 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 
 			if(iarObject.foundOrLost==true&&iarObject.fmCode!=-1&&this.fmCode==-1){
 				
-				PribetraDebug.Log("亲，我不让你识别");
+				Debug.Log("亲，我不让你识别");
 				
 				return;
 			}else if(iarObject.foundOrLost==true&&iarObject.fmCode==-1&&this.fmCode!=-1){
 				iarObject.OnLost();
-				PribetraDebug.Log("亲，我要隐藏彩图模型");
+				Debug.Log("亲，我要隐藏彩图模型");
 			}
 			
 		}
@@ -117,7 +117,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 			lineScript.TipsObject.SetActive(false);
 	
 			if(this.gameObject.tag == "Model"){
-				PribetraDebug.Log(_modelObject);
+				Debug.Log(_modelObject);
 				if(ShowBool){
 					
 					CancelInvoke("DestroyModel");
@@ -148,7 +148,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 								
 
 				}
-				PribetraDebug.Log("hongkong");
+				Debug.Log("hongkong");
 				lineScript.ActionButton.SetActive(true);
 				lineScript.Btn_Locked.SetActive(true);
 				lineScript.Btn_Pose.SetActive(true);
@@ -166,7 +166,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 			}
 			GlobalManager.FoundImg = ImageTargetName;
 			
-			PribetraDebug.Log("Trackable " + ImageTargetName + " found");
+			Debug.Log("Trackable " + ImageTargetName + " found");
 		}else{
 			lineScript.TipsObject.SetActive(true);
 		}
@@ -191,7 +191,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 		}	
 		foundOrLost = false;
 		CountModels();
-		PribetraDebug.Log("GlobalManager.foundcount==="+GlobalManager.foundcount);
+		Debug.Log("GlobalManager.foundcount==="+GlobalManager.foundcount);
 		Renderer[] renders = this.GetComponentsInChildren<Renderer>(true);
 		Collider[] colliders=this.GetComponentsInChildren<Collider>(true);
 		foreach(Renderer iRender in renders){
@@ -224,7 +224,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 			lineScript.Btn_Picture.SetActive(false);
 			lineScript.Btn_Photo.SetActive(false);
 		}
-		PribetraDebug.Log("Trackable " + ImageTargetName + " lost");
+		Debug.Log("Trackable " + ImageTargetName + " lost");
 	}
 	
 	

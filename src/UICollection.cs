@@ -89,7 +89,7 @@ public class UICollection : MonoBehaviour
 						
 						GameObject temp_1 = temp.GetComponent<collectionClass>().BtndownLoad;
 						UIImageButton temp_2 = temp_1.GetComponent<UIImageButton>();
-						PribetraDebug.Log("sdfas:::" + PlayerPrefs.GetString("item" + cs.id, "0"));
+						Debug.Log("sdfas:::" + PlayerPrefs.GetString("item" + cs.id, "0"));
 						// A row shows Open only if PlayerPrefs marks it downloaded ("1") and its
 						// CsInfo folder is non-empty.
 						if (PlayerPrefs.GetString("item" + cs.id, "0") == "1" && FileUtils.GetDirSize(GlobalManager.datapath + "CsInfo/" + cs.id) > 0) {
@@ -252,7 +252,7 @@ public class UICollection : MonoBehaviour
 						WWW wwwdownload = new WWW(img_url);
 						yield return wwwdownload;		
 						if (wwwdownload.error != null)
-								PribetraDebug.Log("文件出错" + img_url);
+								Debug.Log("文件出错" + img_url);
 						else {
 								if (UpdateBool)
 										File.WriteAllBytes(GlobalManager.datapath + "Collections/" + logoname, wwwdownload.bytes);
@@ -274,7 +274,7 @@ public class UICollection : MonoBehaviour
 		/// </summary>
 		public void LoadCsTypePic()
 		{
-				PribetraDebug.Log("加载类型图片");
+				Debug.Log("加载类型图片");
 				StartCoroutine(LoadCsTypeTitle());
 		}
 
@@ -304,7 +304,7 @@ public class UICollection : MonoBehaviour
 						WWW wwwdownload = new WWW(img_url);
 						yield return wwwdownload;	
 						if (wwwdownload.error != null) {
-								PribetraDebug.Log("文件出错");
+								Debug.Log("文件出错");
 						} else {
 								if (UpdateBool) {
 										// Removed from typeFile so that later visits read the
@@ -351,7 +351,7 @@ public class UICollection : MonoBehaviour
 						WWW wwwdownload = new WWW(img_url);
 						yield return wwwdownload;
 						if (wwwdownload.error != null) {
-								PribetraDebug.Log("文件出错" + img_url);
+								Debug.Log("文件出错" + img_url);
 						} else {
 								if (UpdateBool) {
 										LoadCollection.typeFile.Remove(typeLogo);
@@ -386,9 +386,9 @@ public class UICollection : MonoBehaviour
 				if (filename != titleName)
 						yield break;
 				if (titleWWW.error != null) {
-						PribetraDebug.Log("文件出错" + "file://" + GlobalManager.datapath + "CsType/" + filename);
+						Debug.Log("文件出错" + "file://" + GlobalManager.datapath + "CsType/" + filename);
 				} else {			
-						PribetraDebug.Log("file://" + GlobalManager.datapath + "CsType/" + filename);
+						Debug.Log("file://" + GlobalManager.datapath + "CsType/" + filename);
 						TitleObject.GetComponent<UITexture>().mainTexture = titleWWW.texture;
 						if (Updatebool)
 								File.WriteAllBytes(GlobalManager.datapath + "CsType/" + filename, titleWWW.bytes);

@@ -26,7 +26,7 @@ public class UILoadingController : MonoBehaviour {
 			}
 		}catch(System.Exception e)
 		{
-			PribetraDebug.Log("MsgChackLoading is missing:" + e.StackTrace);
+			Debug.Log("MsgChackLoading is missing:" + e.StackTrace);
 		}
 	}
 	

@@ -78,7 +78,7 @@ public class UIMainMenu : MonoBehaviour
         string tempStr = string.Empty;
         foreach (int ss in FreeDownCards)
         {
-            RongDebug.Log(ss);
+            Debug.Log(ss);
             if (XmlCards.GetCard(ss) != null)
             {
                 tempStr = tempStr + ss + ",";
@@ -203,7 +203,7 @@ public class UIMainMenu : MonoBehaviour
             if (wwwdownload.error != null)
             {
                 //保存文件出错时，将链接地址写入输出文本中
-                RongDebug.Log("文件出错" + LogoImgpath);
+                Debug.Log("文件出错" + LogoImgpath);
             }
             else
             {

@@ -181,7 +181,7 @@ public class UIMyCollection : MonoBehaviour
     {
         if (LoadMyCollection.collectionFile.Contains("finish"))
         {
-            RongDebug.Log("加载图集图片");
+            Debug.Log("加载图集图片");
             downLoadID = 0;
             StartCoroutine(LoadCsTexture());//开启协同
         }
@@ -223,7 +223,7 @@ public class UIMyCollection : MonoBehaviour
             if (wwwdownload.error != null)
             {
                 //保存文件出错时，将链接地址写入输出文本中
-                RongDebug.Log("文件出错" + img_url);
+                Debug.Log("文件出错" + img_url);
             }
             else
             {

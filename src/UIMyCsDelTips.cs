@@ -31,7 +31,7 @@ public class UIMyCsDelTips : MonoBehaviour {
 			Destroy(gameObject);
 		}
 		catch{
-			RongDebug.Log("删除不成功");
+			Debug.Log("删除不成功");
 		}
 
 	}

@@ -210,7 +210,7 @@ public class UIRegister : MonoBehaviour {
 	/// </summary>
 	public void SendLogin(string name, string pwd){
 		string sendlogin = net.GHttp.HttpPost(net.GHttp.plamUrl + "/UserSystem/client/user_login.action", "platformId=" + net.GHttp.plamId + "&username=" + EscapeParam(name) + "&password=" + EscapeParam(pwd));
-		WelraZo.Log("Recv Login");
+		Debug.Log("Recv Login");
 		if(sendlogin.Length > 1){
 			var dict = Json.Deserialize(sendlogin) as Dictionary<string, object>;
 			int uid = int.Parse(dict["userId"].ToString());

@@ -130,7 +130,7 @@ public class testLocal : MonoBehaviour
 	
 	void showDebuginfo(string str)
 	{
-		PribetraDebug.Log(str);
+		Debug.Log(str);
 		// The log only grows; every message stays on the label.
 		debugstr += str+",\n";
 		debuglabel.GetComponent<TextMesh>().text=debugstr;

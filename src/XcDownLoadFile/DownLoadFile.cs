@@ -70,18 +70,18 @@ namespace XcDownLoadFile
             try
             {
                 ErrorStyle = "none";
-                RongDebug.Log("33333333");
+                UnityEngine.Debug.Log("33333333");
                 System.Net.ServicePointManager.DefaultConnectionLimit = 512;
-                RongDebug.Log("222222");
-                RongDebug.Log(m_urlpath);
+                UnityEngine.Debug.Log("222222");
+                UnityEngine.Debug.Log(m_urlpath);
                 System.Net.HttpWebRequest Myrq = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(m_urlpath);
-                RongDebug.Log("00000000");
+                UnityEngine.Debug.Log("00000000");
                 Myrq.Timeout = 300000;
                 Myrq.ReadWriteTimeout = 300000;
-                RongDebug.Log("111111");
+                UnityEngine.Debug.Log("111111");
                 fileLength = Myrq.GetResponse().ContentLength;
-                RongDebug.Log(m_urlpath);
-                RongDebug.Log(startPos + "777777" + fileLength);
+                UnityEngine.Debug.Log(m_urlpath);
+                UnityEngine.Debug.Log(startPos + "777777" + fileLength);
 
                 if (startPos < fileLength)  //判断是否下载完毕
                 {
@@ -94,7 +94,7 @@ namespace XcDownLoadFile
                     }
                     StartDown = true;
                     System.Net.HttpWebResponse myrp = (System.Net.HttpWebResponse)Myrq.GetResponse();//向服务器请求，获得服务器的回应数据流 
-                    RongDebug.Log("444444444");
+                    UnityEngine.Debug.Log("444444444");
                     myStream = Myrq.GetResponse().GetResponseStream();
                     if (myStream.CanTimeout) myStream.ReadTimeout = 3000000;
                     byte[] btArray = new byte[512];
@@ -109,16 +109,16 @@ namespace XcDownLoadFile
                     }
                     myStream.Close();  
                 }
-                RongDebug.Log("555555");
+                UnityEngine.Debug.Log("555555");
                 FStream.Close();
                 IsDone = true;
                 Myrq.Abort();
-                RongDebug.Log("6666");
+                UnityEngine.Debug.Log("6666");
             }
             catch (Exception ex)
             {
                 DownLoadStateDic[arID] = (byte)DownLoadState.YiChang;
-                RongDebug.Log(m_urlpath + "hongkong" + ex.ToString());
+                UnityEngine.Debug.Log(m_urlpath + "hongkong" + ex.ToString());
                 StartDown = true;
                 if (ex.ToString().Contains("timed out"))
                 {

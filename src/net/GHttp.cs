@@ -36,16 +36,16 @@ namespace net
             msg.evt = evt1 * 100 + evt2;
             msg.msgbody = ProtoBuf.Serializer.serialize(body);
             byte[] b = ProtoBuf.Serializer.serialize(msg);
-            PribetraDebug.Log("发送:evt=" + evt1 + ",size:" + b.Length);
+            UnityEngine.Debug.Log("发送:evt=" + evt1 + ",size:" + b.Length);
             byte[] returnData = requestPost(postUrl, b);
             if (returnData != null && returnData.Length > 0)
             {
                 foreach(var v in returnData)
                 {
-                    PribetraDebug.Log(v);
+                    UnityEngine.Debug.Log(v);
                 }
                 string returnStr = System.Text.Encoding.UTF8.GetString(returnData);
-                PribetraDebug.Log(returnStr);
+                UnityEngine.Debug.Log(returnStr);
                 game.GMsg.CMsg reMsg = ProtoBuf.Serializer.deserialize<game.GMsg.CMsg>(returnData);
                 return reMsg;
             }
@@ -80,19 +80,19 @@ namespace net
                     {
                         return null;
                     }
-                    PribetraDebug.Log("1");
+                    UnityEngine.Debug.Log("1");
                     System.Net.WebClient client = new System.Net.WebClient();
-                    PribetraDebug.Log("2");
+                    UnityEngine.Debug.Log("2");
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                    PribetraDebug.Log("3" + url + "," + data.Length);
+                    UnityEngine.Debug.Log("3" + url + "," + data.Length);
                     byte[] vs = client.UploadData(url, "POST", data);
-                    PribetraDebug.Log("4");
-                    PribetraDebug.Log("收到:" + vs.Length);
+                    UnityEngine.Debug.Log("4");
+                    UnityEngine.Debug.Log("收到:" + vs.Length);
                     return vs;
                 }
                 catch (System.Exception)
                 {
-                    PribetraDebug.Log("requestPost请求出错");
+                    UnityEngine.Debug.Log("requestPost请求出错");
                 }
                 return null;
             }

@@ -1,2 +1,0 @@
-//另一处日志入口，同 PribetraDebug
-public class WelraZo : PribetraDebug { }
