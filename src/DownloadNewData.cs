@@ -281,17 +281,13 @@ public class DownLoadObject : MonoBehaviour
 
     public static string StringToByte(string oldStr)
     {
-        string newStr = string.Empty;
-
         Byte[] StrB = System.Text.Encoding.UTF8.GetBytes(oldStr);
-        Byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(oldStr);
         string ss = string.Empty;
         for (int i = 0; i < StrB.Length; i++)
         {
             ss = ss + "," + StrB[i].ToString();
         }
 
-        newStr = System.Text.Encoding.UTF8.GetString(byteArray, 0, byteArray.Length);
         return ss;
     }
     public static string ByteToString(string oldUTF)
@@ -301,11 +297,11 @@ public class DownLoadObject : MonoBehaviour
         {
             string oldStr = oldUTF.Substring(1, oldUTF.Length - 1);
 
-            string[] Str = oldStr.Split(','); ;
+            string[] Str = oldStr.Split(',');
             byte[] ByteStr = new byte[Str.Length];
             for (int i = 0; i < Str.Length; i++)
             {
-                ByteStr[i] = byte.Parse((Str[i]));
+                ByteStr[i] = byte.Parse(Str[i]);
             }
 
             newStr = System.Text.Encoding.UTF8.GetString(ByteStr, 0, ByteStr.Length);

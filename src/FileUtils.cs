@@ -26,7 +26,6 @@ public class FileUtils
 			long size = 0;
 			foreach (string fileName in fileNames)
 			{
-				object objFile = File.GetAttributes(fileName);
 				FileInfo info = new FileInfo(fileName);
 				size = size + info.Length;
 			}

@@ -57,8 +57,7 @@ public class GSocket
 		try { 
 			UnityEngine.Debug.Log("connect success");
 			Socket client = (Socket)ar.AsyncState;
-            string tStr = "连接socket成功";
-            Game.addTis(tStr);	
+            Game.addTis("连接socket成功");	
             client.EndConnect(ar);
 			Receive (socket);
 			isConnected = true;
@@ -70,8 +69,7 @@ public class GSocket
 			}
 		} catch(Exception e) { 
 			Console.WriteLine(e.ToString()); 
-            string tStr = "连接socket失败";
-            Game.addTis(tStr);
+            Game.addTis("连接socket失败");
 		} 
 	}
 
@@ -81,15 +79,13 @@ public class GSocket
         try {
 			SocketObject so = new SocketObject();
             so.workSocket = client; 
-			string tStr = "接收socket成功";
-			Game.addTis(tStr);
+			Game.addTis("接收socket成功");
 			// Begin receiving the data from the remote device.   
 			client.BeginReceive(so.buffer, 0, 32 * 1024, 0,new AsyncCallback(ReceiveCallback), so);
 
 		} catch (Exception e) {
 			Console.WriteLine(e.ToString());
-			string tStr = "接收socket失败";
-			Game.addTis(tStr);
+			Game.addTis("接收socket失败");
         }  
 
     }
@@ -116,13 +112,11 @@ public class GSocket
 				// reading without parsing.
 				if(hasCopyLen<needCopyLen){
 					client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
-					string reReadStr = "reRead:" + (bytesRead-4);
-					Game.addTis(reReadStr);
+					Game.addTis("reRead:" + (bytesRead-4));
 					return;
 				}
 				int tmpLen = 0;
-				string tStr = "bytesRead:" + (bytesRead-4);
-				Game.addTis(tStr);
+				Game.addTis("bytesRead:" + (bytesRead-4));
                 while (tmpLen < hasCopyLen) {
 					if (tmpLen + 4 > hasCopyLen) {
 						// The unparsed tail moves to copyBuff's start; its size is not known yet.
@@ -133,31 +127,27 @@ public class GSocket
 						return;
 					}
 					
-                    int index = copyBuff[tmpLen + 3];
-                    int index1 = copyBuff[tmpLen + 2];
-                    byte[] tByte = copyBuff;
                     // Big-endian prefix, e.g. bytes 00 00 01 2C give 300.
-                    int length = (int)tByte[tmpLen + 3] | (int)tByte[tmpLen + 2] << 8 | (int)tByte[tmpLen+1] << 16| (int)tByte[tmpLen]<<24;
+                    int length = copyBuff[tmpLen + 3] | copyBuff[tmpLen + 2] << 8 | copyBuff[tmpLen+1] << 16| copyBuff[tmpLen]<<24;
 					// Lengths that cannot fit in copyBuff after the prefix are rejected.
 					if (length < 0 || length > copyBuff.Length - 4) {
 						throw new Exception("Invalid message length: " + length);
 					}
-					needCopyLen=index=length;
+					needCopyLen=length;
 
 					 int tstart = tmpLen+4;
 					// Body not fully buffered yet: needCopyLen keeps its size, the frame moves to
 					// copyBuff's start and the next read is appended to it.
-					if(tstart+index>hasCopyLen){
-						string tStr1 = "returnRead:" + (bytesRead-4);
-						Game.addTis(tStr1);
+					if(tstart+length>hasCopyLen){
+						Game.addTis("returnRead:" + (bytesRead-4));
 						hasCopyLen = hasCopyLen - tmpLen;
 						Array.Copy(copyBuff, tmpLen, copyBuff, 0, hasCopyLen);
 						client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
 						return;
 					}
-					byte[] body = new byte[index];
+					byte[] body = new byte[length];
 					int bodyIndex = 0;
-                    for (int j =  tstart; j < tstart + index; j++) {
+                    for (int j =  tstart; j < tstart + length; j++) {
 						int aData = copyBuff[j];
                         if (aData < 0) {
                             aData += 256;
@@ -166,7 +156,7 @@ public class GSocket
                         bodyIndex++;
                     }
                     // Step past prefix and body to the next frame.
-                    tmpLen = tmpLen + index +4;
+                    tmpLen = tmpLen + length +4;
                     CMsg msg = Serializer.deserialize<CMsg>(body);
                     // Queued under the lock HandleMessage takes, as the queue is read on another thread.
                     lock (Game.listMsg) Game.listMsg.Add(msg);

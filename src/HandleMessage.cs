@@ -253,7 +253,7 @@ public class HandleMessage:MonoBehaviour
 			GameObject loginObj = GameObject.Find("UI_Camera_Login");
 			if (loginObj != null)
 			{
-				UILogin loginCtrl = loginObj.transform.FindChild("Camera/Anchor/UI_Panel_Login").GetComponent<UILogin>() as UILogin;
+				UILogin loginCtrl = loginObj.transform.FindChild("Camera/Anchor/UI_Panel_Login").GetComponent<UILogin>();
 				loginCtrl.PlayUIAnimation(true, false);
 			}
 			return;
@@ -266,13 +266,13 @@ public class HandleMessage:MonoBehaviour
 
 		if (loginPanelObj != null)
 		{
-			UILogin loginCtrl = loginPanelObj.transform.FindChild("Camera/Anchor/UI_Panel_Login").GetComponent<UILogin>() as UILogin;
+			UILogin loginCtrl = loginPanelObj.transform.FindChild("Camera/Anchor/UI_Panel_Login").GetComponent<UILogin>();
 			loginCtrl.PlayUIAnimation(true, false);
 		}
 
 		if (registCtrlObj != null)
 		{
-			UIRegister registCtrl = registCtrlObj.transform.FindChild("Camera/UI_Panel_Register").GetComponent<UIRegister>() as UIRegister;
+			UIRegister registCtrl = registCtrlObj.transform.FindChild("Camera/UI_Panel_Register").GetComponent<UIRegister>();
 			registCtrl.PlayUIAnimation(true, false);
 		}
 

@@ -60,7 +60,7 @@ public class MainSceneUpdateView : MonoBehaviour
     void ActivationSucceed(int a, int jnum)
     {
         Suceesed.SetActiveRecursively(true);
-        conn = this.gameObject.GetComponent<ConnectSqlite>() as ConnectSqlite;
+        conn = this.gameObject.GetComponent<ConnectSqlite>();
         User charaInfo = conn.ShowActiveInfo(a);
         activeImg.GetComponentInChildren<UITexture>().mainTexture = (Texture2D)Resources.Load("datu/" + charaInfo.name, typeof(Texture2D));
         sprite.GetComponentInChildren<UISprite>().spriteName = charaInfo.name;

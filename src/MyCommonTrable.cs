@@ -114,7 +114,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
                     _go.SetActive(false);
                     // The prefab is deactivated first so the instance starts hidden until
                     // GameManager shows it.
-                    UID.target = Instantiate(_go as GameObject) as GameObject;
+                    UID.target = Instantiate(_go) as GameObject;
                     UID.target.transform.parent = this.transform;
                     UID.target.transform.localScale = Vector3.one;
                     UID.target.transform.localPosition = Vector3.zero;
@@ -133,7 +133,7 @@ public class MyCommonTrable : MonoBehaviour, ITrackableEventHandler
                 // B and C cards show a logo from Resources instead of a bundle.
                 GameObject _go = Resources.Load("LOGO/Logo_" + UID.Logo) as GameObject;
                 _go.SetActive(false);
-                UID.target = Instantiate(_go as GameObject) as GameObject;
+                UID.target = Instantiate(_go) as GameObject;
                 UID.target.transform.parent = this.transform;
                 UID.target.transform.localScale = Vector3.one;
                 UID.target.transform.localPosition = Vector3.zero;

@@ -43,7 +43,7 @@ public class ResetImageTartet : MonoBehaviour, ITrackableEventHandler {
 			filename="ios/"+_filename+".u3dios";
 		}
 		
-		string path = "file:///" + GlobalManager.datapath + "CsInfo/"+GlobalManager.curItemID+"/"+filename;;
+		string path = "file:///" + GlobalManager.datapath + "CsInfo/"+GlobalManager.curItemID+"/"+filename;
 		_modelWWW=new WWW(path);
 		yield return _modelWWW;
 		yield return _modelWWW.assetBundle.mainAsset;

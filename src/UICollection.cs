@@ -77,7 +77,7 @@ public class UICollection : MonoBehaviour
 						GameObject temp = Instantiate(Resources.Load("UIPrefabs/Collections/Collection")) as GameObject;
 						temp.transform.parent = UIGrid.transform;
 						objectArray[i] = temp;
-						temp.transform.localScale = new Vector3(1 / 1f, 1 / 1f, 1 / 1f);
+						temp.transform.localScale = Vector3.one;
 						// Placed off-screen until the grid repositions it.
 						temp.transform.localPosition = new Vector3(-2000, 1, 1);
 						temp.GetComponent<collectionClass>().arID = arIDarray[i];
@@ -88,7 +88,6 @@ public class UICollection : MonoBehaviour
 						}
 						
 						GameObject temp_1 = temp.GetComponent<collectionClass>().BtndownLoad;
-						UIImageButton temp_2 = temp_1.GetComponent<UIImageButton>();
 						Debug.Log("sdfas:::" + PlayerPrefs.GetString("item" + cs.id, "0"));
 						// A row shows Open only if PlayerPrefs marks it downloaded ("1") and its
 						// CsInfo folder is non-empty.
@@ -145,7 +144,6 @@ public class UICollection : MonoBehaviour
 						if (PlayerPrefs.GetString("item" + filename, "0") == "1" && fi.size != FileUtils.GetDirSize(GlobalManager.datapath + "CsInfo/" + fi.name) && BoolUpdate&&FileUtils.GetDirSize(GlobalManager.datapath + "CsInfo/" + filename)>0) {
 								//更新
 								GameObject temp_1 = objectArray[index].GetComponent<collectionClass>().BtndownLoad;
-								UIImageButton temp_2 = temp_1.GetComponent<UIImageButton>();
 								// A disabled collider means the row is downloading or waiting. In
 								// that case the label is left unchanged and only the row tap is
 								// cleared.
@@ -432,10 +430,10 @@ public class UICollection : MonoBehaviour
 		/// </summary>
 		void BtnShow()
 		{
-				GameObject btn1 = (GameObject)GameObject.Find("Btn1_New");
-				GameObject btn2 = (GameObject)GameObject.Find("Btn2_Hot");
-				GameObject btn3 = (GameObject)GameObject.Find("Btn3_FenLei");
-				GameObject btn4 = (GameObject)GameObject.Find("Btn4_Search");
+				GameObject btn1 = GameObject.Find("Btn1_New");
+				GameObject btn2 = GameObject.Find("Btn2_Hot");
+				GameObject btn3 = GameObject.Find("Btn3_FenLei");
+				GameObject btn4 = GameObject.Find("Btn4_Search");
 				btn1.GetComponent<UIImageButton>().target.spriteName = btn1.GetComponent<UIImageButton>().normalSprite;
 				btn2.GetComponent<UIImageButton>().target.spriteName = btn2.GetComponent<UIImageButton>().normalSprite;
 				btn3.GetComponent<UIImageButton>().target.spriteName = btn3.GetComponent<UIImageButton>().normalSprite;

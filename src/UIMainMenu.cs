@@ -119,7 +119,7 @@ public class UIMainMenu : MonoBehaviour
         else
         {
             GameObject UpgradeObj = Instantiate(Resources.Load("UIPrefabs/MainMenu/UpdateApp")) as GameObject;
-            UpgradeObj.GetComponent<MenuUpdateApp>().UpdateAppBool = msg.bMust == 2 ? true : false;
+            UpgradeObj.GetComponent<MenuUpdateApp>().UpdateAppBool = msg.bMust == 2;
             UpgradeObj.GetComponent<MenuUpdateApp>().updateAppUrl = msg.url;
             UpgradeObj.transform.Find("Label").GetComponent<UILabel>().text = msg.tis;
         }
@@ -301,7 +301,7 @@ public class UIMainMenu : MonoBehaviour
 
             Dictionary<string, object> userinfo = Json.Deserialize(tempStr) as Dictionary<string, object>;
             int tempUserID = int.Parse(userinfo["userId"].ToString());
-            string tempRandflag = userinfo["randFlag"].ToString(); ;
+            string tempRandflag = userinfo["randFlag"].ToString();
             HandleMessage.SendLogin(tempUserID, tempRandflag);
             Game.role.userId = tempUserID;
             Game.role.userName = username;

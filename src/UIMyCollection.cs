@@ -129,7 +129,6 @@ public class UIMyCollection : MonoBehaviour
 
                 GameObject downBtn = objectArray[tempObjID].GetComponent<collectionClass>().BtndownLoad;
                 downBtn.SetActive(true);
-                UIImageButton Btncomp = downBtn.GetComponent<UIImageButton>();
                 if (downBtn.GetComponent<BoxCollider>().enabled)
                 {
                     if (FileUtils.GetDirSize(GlobalManager.datapath + "CsInfo/" + arid) > 0 && PlayerPrefs.GetString("item" + arid, "0") == "1")

@@ -96,8 +96,8 @@ public class testLocal : MonoBehaviour
         while (Input.location.status == LocationServiceStatus.Running) {
                         
 			
-            globalPos.x = (float)Input.location.lastData.latitude;
-            globalPos.y = (float)Input.location.lastData.longitude;
+            globalPos.x = Input.location.lastData.latitude;
+            globalPos.y = Input.location.lastData.longitude;
 			
 			print ("globalPos="+globalPos.x+","+globalPos.y);
 			 yield return new WaitForSeconds(2);
