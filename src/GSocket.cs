@@ -81,7 +81,7 @@ public class GSocket
             so.workSocket = client; 
 			Game.addTis("接收socket成功");
 			// Begin receiving the data from the remote device.   
-			client.BeginReceive(so.buffer, 0, 32 * 1024, 0,new AsyncCallback(ReceiveCallback), so);
+			client.BeginReceive(so.buffer, 0, so.buffer.Length, 0,new AsyncCallback(ReceiveCallback), so);
 
 		} catch (Exception e) {
 			Console.WriteLine(e.ToString());
@@ -111,7 +111,7 @@ public class GSocket
 				// Until the body size announced by the last incomplete frame has arrived, keep
 				// reading without parsing.
 				if(hasCopyLen<needCopyLen){
-					client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
+					client.BeginReceive(so.buffer,0, so.buffer.Length,0, new AsyncCallback(ReceiveCallback), so);
 					Game.addTis("reRead:" + (bytesRead-4));
 					return;
 				}
@@ -123,7 +123,7 @@ public class GSocket
 						hasCopyLen = hasCopyLen - tmpLen;
 						Array.Copy(copyBuff, tmpLen, copyBuff, 0, hasCopyLen);
 						needCopyLen = 0;
-						client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
+						client.BeginReceive(so.buffer,0, so.buffer.Length,0, new AsyncCallback(ReceiveCallback), so);
 						return;
 					}
 					
@@ -142,7 +142,7 @@ public class GSocket
 						Game.addTis("returnRead:" + (bytesRead-4));
 						hasCopyLen = hasCopyLen - tmpLen;
 						Array.Copy(copyBuff, tmpLen, copyBuff, 0, hasCopyLen);
-						client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
+						client.BeginReceive(so.buffer,0, so.buffer.Length,0, new AsyncCallback(ReceiveCallback), so);
 						return;
 					}
 					byte[] body = new byte[length];
@@ -166,7 +166,7 @@ public class GSocket
 				hasCopyLen = 0;
 				needCopyLen = 0;
                 copyBuff.Initialize();
-				client.BeginReceive(so.buffer,0, 32 * 1024,0, new AsyncCallback(ReceiveCallback), so);
+				client.BeginReceive(so.buffer,0, so.buffer.Length,0, new AsyncCallback(ReceiveCallback), so);
 
             } else {
 				// The server closed the connection: closed here too, the next send connects again.

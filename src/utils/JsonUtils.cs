@@ -56,11 +56,11 @@ namespace utils
                 sb.Append(key).Append(ek).Append(value);
                 if (c < obj.map.Count - 1)
                 {
-                    sb.Append(",");
+                    sb.Append(bk);
                 }
                 c++;
             }
-            sb.Append("}");
+            sb.Append(end);
             return sb.ToString();
         }
 
