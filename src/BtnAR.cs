@@ -48,8 +48,8 @@ public class BtnAR : MonoBehaviour {
     }
 
     private void ChangeUI() {
-        GameObject[] piccc = GameObject.FindGameObjectsWithTag("HengPing");
-        foreach (GameObject pic in piccc) {
+        GameObject[] pics = GameObject.FindGameObjectsWithTag("HengPing");
+        foreach (GameObject pic in pics) {
             // UIHengPing still holds the old orientation here; true means switching back to
             // portrait (0°), false means switching to landscape (-90°).
             if (UIHengPing) {

@@ -43,18 +43,18 @@ public class CheckLogic3 : MonoBehaviour
     {
         if (this.CardNoList != string.Empty)
         {
-            string[] array = this.CardNoList.Split(new char[]{','});
-            this.ModelArray = new GameObject[array.Length];
+            string[] cardNos = this.CardNoList.Split(new char[]{','});
+            this.ModelArray = new GameObject[cardNos.Length];
             // Only objects tagged "Model" are considered. Each needs a ResetImageTartet component,
             // or GetComponent returns null.
-            GameObject[] array2 = GameObject.FindGameObjectsWithTag("Model");
-            int num = 0;
-            foreach (GameObject gameObject in array2)
+            GameObject[] models = GameObject.FindGameObjectsWithTag("Model");
+            int count = 0;
+            foreach (GameObject model in models)
             {
-                if (System.Array.IndexOf(array, gameObject.GetComponent<ResetImageTartet>().objectID.ToString()) >= 0)
+                if (System.Array.IndexOf(cardNos, model.GetComponent<ResetImageTartet>().objectID.ToString()) >= 0)
                 {
-                    this.ModelArray[num] = gameObject;
-                    num++;
+                    this.ModelArray[count] = model;
+                    count++;
                 }
             }
         }
@@ -69,35 +69,35 @@ public class CheckLogic3 : MonoBehaviour
     {
         // The combined model is shown before the card models are hidden, all in one call, so
         // nothing flickers in between.
-        CommonInterface(this.gameObject, true);
+        SetShown(this.gameObject, true);
         foreach (GameObject _gameobject in ModelArray)
         {
-            CommonInterface(_gameobject, false);
+            SetShown(_gameobject, false);
         }
     }
     private void NewModelLost()
     {
-        CommonInterface(this.gameObject, false);
+        SetShown(this.gameObject, false);
         foreach (GameObject _gameobject in ModelArray)
         {
             if (_gameobject.GetComponent<ResetImageTartet>().foundOrLost)
             {
-                CommonInterface(_gameobject, true);
+                SetShown(_gameobject, true);
             }
         }
     }
-    private void CommonInterface(GameObject _gameobject, bool _bool)
+    private void SetShown(GameObject _gameobject, bool _shown)
     {
         Renderer[] renderer =_gameobject.GetComponentsInChildren<Renderer>(true);
         Collider[] collider =_gameobject.GetComponentsInChildren<Collider>(true);
        
         foreach (Renderer r in renderer)
         {
-            r.enabled = _bool;
+            r.enabled = _shown;
         }
         foreach (Collider c in collider)
         {
-            c.enabled = _bool;
+            c.enabled = _shown;
         }
     }
 

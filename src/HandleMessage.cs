@@ -12,7 +12,7 @@ using ProtoBuf;
 /// </summary>
 public class HandleMessage:MonoBehaviour
 {
-   private static int _nTemp;
+   private static int _referrerFlag;
    
 	/// <summary>
 	/// 发送消息
@@ -107,34 +107,34 @@ public class HandleMessage:MonoBehaviour
  	
  	public static void ShowLoading(int type,int evt1,int evt2)
  	{
-  		GameObject _tipsCon = GameObject.Find("LoadingController");
- 		if(_tipsCon == null)
+  		GameObject _loadingCon = GameObject.Find("LoadingController");
+ 		if(_loadingCon == null)
  		{
- 			_tipsCon = Instantiate(Resources.Load("UIPrefabs/Common/LoadingController")) as GameObject;
- 			_tipsCon.name = "LoadingController";
+ 			_loadingCon = Instantiate(Resources.Load("UIPrefabs/Common/LoadingController")) as GameObject;
+ 			_loadingCon.name = "LoadingController";
  		}
- 		UILoadingController _tipsController = _tipsCon.GetComponent<UILoadingController>();
+ 		UILoadingController _loadingController = _loadingCon.GetComponent<UILoadingController>();
  		
  		// Only types 1 and 2 show anything; any other type still creates the controller but shows
  		// nothing.
  		switch (type)
 		{
 			case 1:
-				_tipsController.ShowLoadingGui(evt1,evt2);
+				_loadingController.ShowLoadingGui(evt1,evt2);
 				break;
 			case 2:
-			    _tipsController.ShowLoadingGuis(evt1,evt2);
+			    _loadingController.ShowLoadingGuis(evt1,evt2);
 				break;
 		}
  	}
  	
  	public static void DestroyLoading(int chackMark)
  	{
- 		GameObject _tipsCon = GameObject.Find("LoadingController");
- 		if(_tipsCon != null)
+ 		GameObject _loadingCon = GameObject.Find("LoadingController");
+ 		if(_loadingCon != null)
  		{
- 			UILoadingController _tipsController = _tipsCon.GetComponent<UILoadingController>();
-	 		_tipsController.DestroyLoadingGui(chackMark);
+ 			UILoadingController _loadingController = _loadingCon.GetComponent<UILoadingController>();
+	 		_loadingController.DestroyLoadingGui(chackMark);
  		}
  	}
 
@@ -182,7 +182,7 @@ public class HandleMessage:MonoBehaviour
 		msg.flag = type;
 		// Remembered so RecvReferrer knows which flag the pending request used; a second send
 		// before the reply overwrites it.
-		_nTemp = type;
+		_referrerFlag = type;
 		sendMsg(10, 1, msg);
 		ShowLoading(1, 10, 1);
 	}
@@ -233,7 +233,7 @@ public class HandleMessage:MonoBehaviour
 		
 		// The referrer panel is hidden only when the server returned a referrer and the request
 		// was sent with flag 1.
-		if(_msg.data.recomUid > 0 && _nTemp == 1)
+		if(_msg.data.recomUid > 0 && _referrerFlag == 1)
 		{
 			GameObject _uiUserInfo = GameObject.Find("UI_Camera_UserInfo/Camera/UI_Panel_UserInfo");
 			_uiUserInfo.GetComponent<UIUserInfo>().HiddenReferrer();

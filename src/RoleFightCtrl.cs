@@ -9,7 +9,7 @@ using System.Linq;
 /// </summary>
 public class RoleFightCtrl : MonoBehaviour
 {
-    private PlayIdle[] discrepancyObject;
+    private PlayIdle[] fighters;
     private int randRound;
     private int attackOne;
     private int defOne;
@@ -23,32 +23,32 @@ public class RoleFightCtrl : MonoBehaviour
         randRound = UnityEngine.Random.Range(3, 5);
         RoleList[] _go = GameGlobalDate.CardListA.Values.ToArray();
         // Assumes exactly two entries in CardListA, as GameManager checks before calling.
-        discrepancyObject = new PlayIdle[2] { _go[0].target.GetComponent<PlayIdle>(), _go[1].target.GetComponent<PlayIdle>() };
+        fighters = new PlayIdle[2] { _go[0].target.GetComponent<PlayIdle>(), _go[1].target.GetComponent<PlayIdle>() };
         StartCoroutine(FightProgress());
     }
     IEnumerator FightProgress()
     {
         for (int i = 0; i < 2; i++)
         {
-            discrepancyObject[i].Bx_Model[0].aniObjects[0].GetComponent<Particles_ShortTimeCtrl>().chack = true;
-            discrepancyObject[i].Bx_Model[0].aniModel.animation["ACT2"].wrapMode = WrapMode.Default;
+            fighters[i].Bx_Model[0].aniObjects[0].GetComponent<Particles_ShortTimeCtrl>().chack = true;
+            fighters[i].Bx_Model[0].aniModel.animation["ACT2"].wrapMode = WrapMode.Default;
         }
-        yield return new WaitForSeconds(discrepancyObject[0].Bx_Model[0].aniModel.animation["opening"].length);
+        yield return new WaitForSeconds(fighters[0].Bx_Model[0].aniModel.animation["opening"].length);
 
         // Runs randRound + 1 attacks, alternating by list index and starting from attackOne.
         for (int z = 0; z <= randRound; z++)
         {
-            discrepancyObject[(z + attackOne) % 2].Bx_Model[0].aniObjects[3].GetComponent<Particles_ShortTimeCtrl>().chack = true;
+            fighters[(z + attackOne) % 2].Bx_Model[0].aniObjects[3].GetComponent<Particles_ShortTimeCtrl>().chack = true;
 
-            yield return new WaitForSeconds(discrepancyObject[(z + attackOne) % 2].Bx_Model[0].aniModel.animation["ACT2"].length);
+            yield return new WaitForSeconds(fighters[(z + attackOne) % 2].Bx_Model[0].aniModel.animation["ACT2"].length);
         }
         // The model that did not strike last dies. Example: attackOne 0 and randRound 3 give four
         // attacks, last by index 1, so index 0 dies.
         Death = (randRound + 1 + attackOne) % 2;
         // The loser is hidden by scaling to zero; CloseFight and GameManager restore scale one.
-        discrepancyObject[Death].transform.localScale = Vector3.zero;
+        fighters[Death].transform.localScale = Vector3.zero;
         _Eff = (GameObject)Instantiate(Resources.Load("Eff/BZ"));
-        _Eff.transform.parent = discrepancyObject[Death].transform.parent;
+        _Eff.transform.parent = fighters[Death].transform.parent;
         _Eff.transform.localPosition = Vector3.zero;
         _Eff.transform.localRotation = Quaternion.identity;
         _Eff.transform.localScale = Vector3.one;
@@ -56,12 +56,12 @@ public class RoleFightCtrl : MonoBehaviour
 
     public void CloseFight()
     {
-        // Death defaults to 0, and discrepancyObject is null until the first StartFight.
-        if (discrepancyObject[Death] != null)
+        // Death defaults to 0, and fighters is null until the first StartFight.
+        if (fighters[Death] != null)
         {
-            discrepancyObject[Death].Bx_Model[0].aniModel.animation.Stop();
+            fighters[Death].Bx_Model[0].aniModel.animation.Stop();
             Destroy(_Eff);
-            discrepancyObject[Death].transform.localScale = Vector3.one;
+            fighters[Death].transform.localScale = Vector3.one;
         }
         StopAllCoroutines();
     }

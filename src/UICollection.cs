@@ -87,15 +87,15 @@ public class UICollection : MonoBehaviour
 								temp.transform.FindChild("Item_Img").GetComponent<UITexture>().color = new Color(1, 1, 1, 0.9f);
 						}
 						
-						GameObject temp_1 = temp.GetComponent<collectionClass>().BtndownLoad;
+						GameObject downBtn = temp.GetComponent<collectionClass>().BtndownLoad;
 						Debug.Log("sdfas:::" + PlayerPrefs.GetString("item" + cs.id, "0"));
 						// A row shows Open only if PlayerPrefs marks it downloaded ("1") and its
 						// CsInfo folder is non-empty.
 						if (PlayerPrefs.GetString("item" + cs.id, "0") == "1" && FileUtils.GetDirSize(GlobalManager.datapath + "CsInfo/" + cs.id) > 0) {
-								temp_1.GetComponentInChildren<UILabel>().text = "打开\nopen";
-								temp_1.GetComponentInChildren<UILabel>().color = Color.white; 
+								downBtn.GetComponentInChildren<UILabel>().text = "打开\nopen";
+								downBtn.GetComponentInChildren<UILabel>().color = Color.white; 
 								temp.GetComponent<UIButtonMessage>().functionName = "OpenCs";
-								temp_1.GetComponent<UIButtonMessage>().functionName = "OpenItem";
+								downBtn.GetComponent<UIButtonMessage>().functionName = "OpenItem";
 						}
 						temp.transform.FindChild("Item_Title").GetComponent<UILabel>().text = cs.name;
 						temp.transform.FindChild("Item_Title_En").GetComponent<UILabel>().text = cs.enname;
@@ -143,15 +143,15 @@ public class UICollection : MonoBehaviour
 						// server's.
 						if (PlayerPrefs.GetString("item" + filename, "0") == "1" && fi.size != FileUtils.GetDirSize(GlobalManager.datapath + "CsInfo/" + fi.name) && BoolUpdate&&FileUtils.GetDirSize(GlobalManager.datapath + "CsInfo/" + filename)>0) {
 								//更新
-								GameObject temp_1 = objectArray[index].GetComponent<collectionClass>().BtndownLoad;
+								GameObject downBtn = objectArray[index].GetComponent<collectionClass>().BtndownLoad;
 								// A disabled collider means the row is downloading or waiting. In
 								// that case the label is left unchanged and only the row tap is
 								// cleared.
-								if (temp_1.GetComponent<BoxCollider>().enabled) {
-										temp_1.GetComponentInChildren<UILabel>().text = "更新\nupdate";
-										temp_1.GetComponentInChildren<UILabel>().color = new Color(0 / 255f, 255 / 255f, 255 / 255f); 
+								if (downBtn.GetComponent<BoxCollider>().enabled) {
+										downBtn.GetComponentInChildren<UILabel>().text = "更新\nupdate";
+										downBtn.GetComponentInChildren<UILabel>().color = new Color(0 / 255f, 255 / 255f, 255 / 255f); 
 										objectArray[index].GetComponent<UIButtonMessage>().functionName = string.Empty;
-										temp_1.GetComponent<UIButtonMessage>().functionName = "DownLoad";
+										downBtn.GetComponent<UIButtonMessage>().functionName = "DownLoad";
 								} else {
 										objectArray[index].GetComponent<UIButtonMessage>().functionName = string.Empty;
 										Debug.Log("sdfdfdfd" + objectArray[index].GetComponent<UIButtonMessage>().functionName + "   ssss");

@@ -4,7 +4,7 @@ public class UILoadingController : MonoBehaviour {
 
 	public void DestroyLoadingGui(int chackMark){
 		// Integer division drops the low two digits, for example 307 becomes 300.
-		int ssss = (chackMark /100)*100;
+		int groupMark = (chackMark /100)*100;
 		try{
 			GameObject Loadingobject = GameObject.Find("Loading");
 			string[] ChackClick = Loadingobject.GetComponentInChildren<UILabel>().text.Split('/');
@@ -18,7 +18,7 @@ public class UILoadingController : MonoBehaviour {
 			{
 				for(int i = 0; i < ChackClick.Length; i++)
 				{
-					if(ssss.ToString() == ChackClick[i])
+					if(groupMark.ToString() == ChackClick[i])
 					{
 						Destroy(GameObject.Find("Loading"));
 					}
@@ -31,20 +31,20 @@ public class UILoadingController : MonoBehaviour {
 	}
 	
 	public void ShowLoadingGui(int evt1, int evt2){
-		int smg = evt1*100 + evt2;
+		int mark = evt1*100 + evt2;
 		GameObject obj2 =  Instantiate(Resources.Load("UIPrefabs/Common/Loading")) as GameObject;
 		obj2.transform.position = new Vector3(-5,-5,-1);
 		obj2.name = "Loading";
-		obj2.GetComponentInChildren<UILabel>().text = smg.ToString();
+		obj2.GetComponentInChildren<UILabel>().text = mark.ToString();
 	}
 	
 	
 	public void ShowLoadingGuis(int evt1, int evt2){
-		int smg = evt1*100;
-		int smg2= evt2*100;
+		int mark = evt1*100;
+		int mark2= evt2*100;
 		GameObject obj2 =  Instantiate(Resources.Load("UIPrefabs/Common/Loading")) as GameObject;
 		obj2.transform.position = new Vector3(-5,-5,-1);
 		obj2.name = "Loading";
-		obj2.GetComponentInChildren<UILabel>().text = smg + "/"+smg2;
+		obj2.GetComponentInChildren<UILabel>().text = mark + "/"+mark2;
 	}
 }
