@@ -148,11 +148,7 @@ public class GSocket
 					byte[] body = new byte[length];
 					int bodyIndex = 0;
                     for (int j =  tstart; j < tstart + length; j++) {
-						int aData = copyBuff[j];
-                        if (aData < 0) {
-                            aData += 256;
-                        }
-                        body[bodyIndex] = (byte)aData;
+                        body[bodyIndex] = copyBuff[j];
                         bodyIndex++;
                     }
                     // Step past prefix and body to the next frame.
